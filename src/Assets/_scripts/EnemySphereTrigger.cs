@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnemySphereTrigger : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+}

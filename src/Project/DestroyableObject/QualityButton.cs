@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class QualityButton : MonoBehaviour
+{
+	public Toggle lowToggle;
+	public Toggle mediumToggle;
+	public Toggle highToggle;
+
+	void Start()
+	{
+
+	}
+
+	public void SetQualityLevel()
+	{
+		Constants.Quality quality = Controller.GetQuality();
+		bool low = false;
+		bool high = false;
+		bool medium = false;
+		switch(quality)
+		{
+		case Constants.Quality.kQualityHigh :
+			high = true;
+			break;
+		case Constants.Quality.kQualityMedium :
+			medium = true;
+			break;
+		case Constants.Quality.kQualityLow :
+			low = true;
+			break;	
+		}
+		lowToggle.isOn = low;
+		mediumToggle.isOn = medium;
+		highToggle.isOn = high;
+		GameController.SharedController().ChangeQuality(true);
+	}
+
+	public void ChangeQualitySettings(Constants.Quality newQuality)
+	{
+		Controller.SetQuality(newQuality);
+		SetQualityLevel();
+
+	}
+
+	public void HighPressed()
+	{
+		ChangeQualitySettings(Constants.Quality.kQualityHigh);
+	}
+
+	public void MediumPressed()
+	{
+		ChangeQualitySettings(Constants.Quality.kQualityMedium);
+	}
+
+	public void LowPressed()
+	{
+		ChangeQualitySettings(Constants.Quality.kQualityLow);
+	}
+}
