@@ -152,7 +152,7 @@ public class GameController : MonoBehaviour {
 	void OnEnable ()
 	{
 		if (KTInApp.SharedController () != null) {
-			string[] productIds = { "com.example.honey.bee.removeads", "com.example.honey.bee.adventurepoints30000", "com.example.honey.bee.adventurepoints99000"};
+			string[] productIds = { Controller.removeAdsInApp, Controller.adventurePoints30000InApp, Controller.adventurePoints99000InApp};
 			string[] productNames = { "Remove Ads", "30000 Adventure Points", "99000 Adventure Points" };
 
 			KTInApp.SharedController ().InitializeInApps (productIds, productNames, false, true);
@@ -201,7 +201,7 @@ public class GameController : MonoBehaviour {
 
 	void CheckForReward (string productId)
 	{
-		if (productId.Equals ("com.example.honey.bee.removeads")) {
+		if (productId.Equals (Controller.removeAdsInApp)) {
 			Controller.isProVersion = true;
 			
 			Controller.PurchaseRemoveAds ();
@@ -211,12 +211,12 @@ public class GameController : MonoBehaviour {
 			if (uiController.gameOverItems.activeSelf) {
 				UpdateGameOverUI ();
 			}
-		} else if (productId.Equals ("com.example.honey.bee.adventurepoints30000")) {
+		} else if (productId.Equals (Controller.adventurePoints30000InApp)) {
 			Controller.UpdateCurrency (30000);
 			uiController.UpdateMenuUI ();
 
 			UpdateData (0);
-		} else if (productId.Equals ("com.example.honey.bee.adventurepoints99000")) {
+		} else if (productId.Equals (Controller.adventurePoints99000InApp)) {
 			Controller.UpdateCurrency (99000);
 			uiController.UpdateMenuUI ();
 
@@ -247,6 +247,7 @@ public class GameController : MonoBehaviour {
 			}
 		}
 		miniMap.SetActive (true);
+		PlayBackgroundSound (true);
 		player.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezeRotation;
 		StartCoroutine (EnableComps());
 		StartCoroutine (player.SetupStartingSound ());
@@ -602,6 +603,7 @@ public class GameController : MonoBehaviour {
 
 	public void CallEnemyGenerator ()
 	{
+		enemyGenerator.Init (adventuresExtra, extraCount, adventuresEnemyParent);
 	}
 
 	public void UpgradesPressed ()

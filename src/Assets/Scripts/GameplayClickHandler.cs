@@ -7,7 +7,7 @@ public class GameplayClickHandler : MonoBehaviour {
 
     }
 
-    private string GetRateURL()
+    public static string GetRateURL()
     {
         string url = string.Empty;
 
@@ -118,7 +118,7 @@ public class GameplayClickHandler : MonoBehaviour {
             if (KTInApp.SharedController())
             {
 
-                KTInApp.SharedController().Purchase("com.evolved.honey.bee.removeads", null);
+                KTInApp.SharedController().Purchase(Controller.removeAdsInApp, null);
             }
 
 
@@ -272,7 +272,7 @@ public class GameplayClickHandler : MonoBehaviour {
             if (KTInApp.SharedController())
             {
 
-                KTInApp.SharedController().Purchase("com.evolved.honey.bee.adventurepoints30000", null);
+                KTInApp.SharedController().Purchase(Controller.adventurePoints30000InApp, null);
             }
 
         }
@@ -284,7 +284,7 @@ public class GameplayClickHandler : MonoBehaviour {
         {
             if (KTInApp.SharedController())
             {
-                KTInApp.SharedController().Purchase("com.evolved.honey.bee.adventurepoints99000", null);
+                KTInApp.SharedController().Purchase(Controller.adventurePoints99000InApp, null);
             }
         }
     }

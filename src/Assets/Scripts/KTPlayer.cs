@@ -1013,6 +1013,8 @@ public class KTPlayer : MonoBehaviour
 	
 	public void ThrowFireball()
 	{
+		GameController.SharedController().soundManager.PlayFireSound();
+		ReleaseBall();
 	}
 	#endregion
 	
@@ -1021,18 +1023,39 @@ public class KTPlayer : MonoBehaviour
 	
 	public void ApplyInvincibility()
 	{
+		isInvincible = true;
+		GameController.SharedController().soundManager.PlayInvincibilitySound();
+		GameController.SharedController().effectsHandler.ShowFloorEffect();
+		CancelInvoke("TurnOffInvincibility");
+		Invoke("TurnOffInvincibility", 10.0f);
 	}
 	
 	public void ApplyHealing()
 	{
+		GameController.SharedController().HealPlayer(1.0f);
+		GameController.SharedController().soundManager.PlayHealthRechargeSound();
+		GameController.SharedController().effectsHandler.ShowHeartEffect();
 	}
 	
 	public void ApplyThunderbolt()
 	{
+		GameController.SharedController().effectsHandler.ShowThunderEffect();
+		Invoke("ApplyThunderEffect", 0.5f);
 	}
 	
 	void ApplyThunderEffect()
 	{
+		Collider[] cols = Physics.OverlapSphere(GetComponent<Collider>().bounds.center, sphereRadius, enemyLayer.value);
+		
+		for(int i = 0; i < cols.Length; i++)
+		{
+			Enemy enemy = cols[i].gameObject.GetComponent<Enemy>();
+			
+			if(enemy && enemy.State != Constants.EnemyState.kEnemyDead)
+			{
+				enemy.ApplyDamage(damageValue);
+			}
+		}
 	}
 	
 	void TurnOffInvincibility()

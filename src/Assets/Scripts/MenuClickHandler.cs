@@ -109,5 +109,6 @@ public class MenuClickHandler : MonoBehaviour {
 
     public void GoToRate()
     {
+        Application.OpenURL(GameplayClickHandler.GetRateURL());
     }
 }

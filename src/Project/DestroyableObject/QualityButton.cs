@@ -33,7 +33,8 @@ public class QualityButton : MonoBehaviour
 		lowToggle.isOn = low;
 		mediumToggle.isOn = medium;
 		highToggle.isOn = high;
-		GameController.SharedController().ChangeQuality(true);
+		if(GameController.SharedController())
+			GameController.SharedController().ChangeQuality(true);
 	}
 
 	public void ChangeQualitySettings(Constants.Quality newQuality)

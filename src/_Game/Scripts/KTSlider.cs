@@ -51,12 +51,12 @@ public class KTSlider : MonoBehaviour
 				SliderEmpty();
 			}
 		}
-		else if(slider.value < 0.3f && SliderLessThan30 != null && !hasCalledLessThan30Delegate)
+		else if(slider.value < Fraction(0.3f) && SliderLessThan30 != null && !hasCalledLessThan30Delegate)
 		{
 			SliderLessThan30();
 			hasCalledLessThan30Delegate = true;
 		}
-		else if(slider.value < 0.2f && SliderLessThan20 != null && !hasCalledLessThan20Delegate)
+		else if(slider.value < Fraction(0.2f) && SliderLessThan20 != null && !hasCalledLessThan20Delegate)
 		{
 			SliderLessThan20();
 			hasCalledLessThan20Delegate = true;
@@ -73,15 +73,20 @@ public class KTSlider : MonoBehaviour
 		}
 
 
-		if(slider.value > 0.2f && hasCalledLessThan20Delegate)
+		if(slider.value > Fraction(0.2f) && hasCalledLessThan20Delegate)
 		{
 			hasCalledLessThan20Delegate = false;
 		}
-		else if(slider.value > 0.3f && hasCalledLessThan30Delegate)
+		else if(slider.value > Fraction(0.3f) && hasCalledLessThan30Delegate)
 		{
 			hasCalledLessThan30Delegate = false;
 		}
 
+	}
+
+	float Fraction(float part)
+	{
+		return slider.minValue + (slider.maxValue - slider.minValue) * part;
 	}
 
 	public void IncrementCurrentHealth(float healVal)

@@ -36,6 +36,8 @@ public class Menu : MonoBehaviour
 
 	public QualityButton qualityButton;
 	public Transform settingsMenuTransform;
+	public Transform bossesMenuTransform;
+	public Transform superBossesMenuTransform;
 
 	string sceneToLoad;
 
@@ -56,6 +58,7 @@ public class Menu : MonoBehaviour
 		if(Controller.shouldSwitchToUpgrades)
 		{
 			Controller.shouldSwitchToUpgrades = false;
+			Move(mainMenuTransform, upgradesMenuTransform, new Vector2(0, YPosValue), Vector2.zero, true);
 		}
 	}
 
@@ -349,24 +352,24 @@ public class Menu : MonoBehaviour
 
 	public void ShowSuperBosses()
 	{
-
+		Move(mainMenuTransform, superBossesMenuTransform, new Vector2(XNegValue, 0), Vector2.zero);
 
 	}
 
 	public void HideSuperBosses()
 	{
-
+		Move(mainMenuTransform, superBossesMenuTransform, Vector2.zero, new Vector2(XPosValue, 0));
 
 	}
 
 	public void ShowBosses()
 	{
-
+		Move(mainMenuTransform, bossesMenuTransform, new Vector2(XNegValue, 0), Vector2.zero);
 	}
 
 	public void HideBosses()
 	{
-
+		Move(mainMenuTransform, bossesMenuTransform, Vector2.zero, new Vector2(XPosValue, 0));
 	}
 
 }
