@@ -1066,7 +1066,7 @@ public class KTPlayer : MonoBehaviour
 	
 	public Constants.HelpState CallFamilyMembers()
 	{
-		if (state == Constants.PlayerState.kPlayerDead)
+		if (this.state == Constants.PlayerState.kPlayerDead)
 		{
 			return Constants.HelpState.kHelpNoEnemy;
 		}

@@ -1,0 +1,45 @@
+// Stand-in for the maker's ad wrapper (AdManager): ads are always available and showing one prints it.
+using System;
+
+public static class AdManager
+{
+	public static bool duringGamePlay;
+
+	// the rewarded video's completion callback, as registered (null once dropped)
+	public static Action RewardVideoCompletion { get; private set; }
+
+	public static void Init()
+	{
+	}
+
+	public static bool IsInterstitialAvailable()
+	{
+		return true;
+	}
+
+	public static void ShowInterstial(bool force)
+	{
+		Console.WriteLine("[ads] interstitial shown");
+	}
+
+	public static void ShowMoreApps()
+	{
+		Console.WriteLine("[ads] more apps shown");
+	}
+
+	public static bool ShowRewardedVideo()
+	{
+		Console.WriteLine("[ads] rewarded video shown");
+		return true;
+	}
+
+	public static void RegisterRewardVideoCompletion(Action callback)
+	{
+		RewardVideoCompletion = callback;
+	}
+
+	public static void UnRegisterRewardVideoCompletion()
+	{
+		RewardVideoCompletion = null;
+	}
+}

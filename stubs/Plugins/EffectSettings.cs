@@ -1,0 +1,29 @@
+// Stand-in for the magic effects pack's EffectSettings (Asset Store plug-in): the projectile flies to its Target.
+using UnityEngine;
+
+public class EffectSettings : MonoBehaviour
+{
+	public GameObject Target;
+	public float MoveSpeed = 10f;
+	public float DeactivateTimeDelay = 4f;
+	public float LifeTimeAfterCollision = 1f;
+
+	bool arrived;
+
+	void Start()
+	{
+		Destroy(gameObject, DeactivateTimeDelay);
+	}
+
+	void Update()
+	{
+		if (Target == null || arrived) return;
+		Vector3 target = Target.transform.position;
+		transform.position = Vector3.MoveTowards(transform.position, target, MoveSpeed * Time.deltaTime);
+		if ((transform.position - target).sqrMagnitude < 0.0001f)
+		{
+			arrived = true;
+			Destroy(gameObject, LifeTimeAfterCollision);
+		}
+	}
+}

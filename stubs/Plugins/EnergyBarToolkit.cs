@@ -1,0 +1,28 @@
+// Stand-in for Energy Bar Toolkit (Asset Store plug-in): a bar keeping its values and colour, no drawing.
+using UnityEngine;
+
+namespace EnergyBarToolkit
+{
+	public class EnergyBar : MonoBehaviour
+	{
+		public int valueMin = 0;
+		public int valueMax = 100;
+		public int valueCurrent = 50;
+
+		public void SetValueMax(int max)
+		{
+			valueMax = max;
+			valueCurrent = Mathf.Clamp(valueCurrent, valueMin, valueMax);
+		}
+
+		public void SetValueCurrent(int value)
+		{
+			valueCurrent = Mathf.Clamp(value, valueMin, valueMax);
+		}
+	}
+
+	public class FilledRendererUGUI : MonoBehaviour
+	{
+		public Color spriteBarColor = Color.white;
+	}
+}
