@@ -1,0 +1,17 @@
+// Stand-in for Unity's engine (UnityEngine): Screen, a 1280x720 window whose resolution is only remembered.
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+		public static bool fullScreen { get; set; }
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+}
