@@ -334,7 +334,7 @@ public class GameplayClickHandler : MonoBehaviour {
 
         GameController.SharedController().uiController.UpdateBossesUI();
         Controller.SetMessageType(KTMessageType.kBosses, true);
-        Controller.UpdateMessageCountNumber(9);
+        Controller.UpdateMessageCountNumber((int) KTMessageType.kBosses);
         Controller.SetUnlockBoss(Constants.EnemyBossType.kBossSpider);
         GameController.SharedController().workersController.ActivateBoss(Constants.EnemyBossType.kBossSpider);
         GameController.SharedController().ShowInstructions();

@@ -8,7 +8,7 @@ public class EnemyTrigger : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider other){
 		if(other.gameObject.CompareTag("Player")){
-			if(type == Constants.EnemyTriggerType.kTriggerSmallEnemies)
+			if(type == Constants.EnemyTriggerType.kEnemyTriggerSmall)
 				creatorPlace.ProvokeSmallEnemies();
 			else
 				creatorPlace.ProvokeBigEnemy();

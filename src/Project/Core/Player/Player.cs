@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using PlayerState = Constants.PlayerState;
 
 namespace IXTADOR
 {

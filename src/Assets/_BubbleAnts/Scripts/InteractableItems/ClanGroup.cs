@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ClanGroup : MonoBehaviour 
+{
+	public int clanNumber;
+
+	public int GetClanNumber ()
+	{
+		return clanNumber;
+	}
+}

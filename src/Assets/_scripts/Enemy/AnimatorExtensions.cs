@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public static class AnimatorExtensions
+{
+	public static bool ContainsParam(this Animator animator, string paramName)
+	{
+		foreach(AnimatorControllerParameter param in animator.parameters)
+		{
+			if(param.name == paramName)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The arrow that points the way; GameController hides it with the message label.
+public class BackAndForth : MonoBehaviour
+{
+}
