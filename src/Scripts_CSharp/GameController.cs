@@ -512,6 +512,7 @@ public class GameController : MonoBehaviour {
 
 	public void HomePressed ()
 	{
+		Time.timeScale = 1f;
 		LoadLevel ("MenuScene");
 	}
 
