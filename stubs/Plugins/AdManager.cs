@@ -1,9 +1,10 @@
-// Stand-in for the maker's ad wrapper (AdManager): ads are always available and showing one prints it.
+// Stand-in for the maker's ad wrapper (AdManager): ads are available (a test may run out of videos) and showing one prints it.
 using System;
 
 public static class AdManager
 {
 	public static bool duringGamePlay;
+	public static bool rewardedVideoAvailable = true;
 
 	// the rewarded video's completion callback, as registered (null once dropped)
 	public static Action RewardVideoCompletion { get; private set; }
@@ -29,6 +30,8 @@ public static class AdManager
 
 	public static bool ShowRewardedVideo()
 	{
+		if (!rewardedVideoAvailable)
+			return false;
 		Console.WriteLine("[ads] rewarded video shown");
 		return true;
 	}
