@@ -30,13 +30,7 @@ public static class GamePlayScene
 	public static void Build()
 	{
 		B.Add<KTInApp>(Obj("KTInApp")); // awake before GameController.OnEnable looks for it
-		game = B.Add<GameController>(Obj("GameController"), g =>
-		{
-			g.adShowTimeInSeconds = 60f;
-			g.mateAttackTimeInSeconds = 120f;
-			g.maxTerrainXPos = g.maxTerrainZPos = 1000f;
-			g.eggs = new GameObject[0];
-		});
+		game = B.Add<GameController>(Obj("GameController"), g => g.adShowTimeInSeconds = 60f);
 		clicks = B.Add<GameplayClickHandler>(Obj("GameplayClickHandler"), h =>
 		{
 			h.followSprite = B.Sprite("Follow");
@@ -48,7 +42,6 @@ public static class GamePlayScene
 		B.Add<Image>(mapIcon);
 
 		game.shadowsLight = B.Add<Light>(Obj("Directional Light", null, V(0, 50, 0)), l => l.shadows = LightShadows.Soft);
-		game.fireObjects = Obj("FireObjects");
 		World();
 		BuildBee();
 		BuildUI();
@@ -147,14 +140,14 @@ public static class GamePlayScene
 		Mesh(ground, "Grass");
 
 		var food = Obj("Mushrooms");
-		Vector3[] mushrooms = { V(3, 0.5f, 8), V(-3, 0.5f, 8), V(0, 0.5f, -8), V(14, 0.5f, -24), V(14, 0.5f, -30) };
+		Vector3[] mushrooms = { V(0, 0.5f, 8), V(-4, 0.5f, 8), V(0, 0.5f, -8), V(14, 0.5f, -24), V(14, 0.5f, -30) };
 		for (int i = 0; i < mushrooms.Length; i++)
 		{
 			var m = Spot("Mushroom" + (i + 1), food.transform, mushrooms[i], V(1.5f, 1.5f, 1.5f), "Mushroom");
 			B.Add<Food>(m);
 			MapItem(m, "MushroomIcon");
 		}
-		game.arrow = B.Add<BackAndForth>(Obj("Arrow", null, V(3, 4, 8)));
+		game.arrow = B.Add<BackAndForth>(Obj("Arrow", null, V(0, 4, 8)));
 		Mesh(game.arrow.gameObject, "Arrow");
 
 		// The home base: the bee's 4 logs and 4 for each of the 4 family members, in a row the bee can fly along.
@@ -248,18 +241,16 @@ public static class GamePlayScene
 
 		bee = B.Add<KTPlayer>(go, p =>
 		{
-			p.xUpLimit = p.zUpLimit = 1000; p.xDownLimit = p.zDownLimit = -1000;
 			p.sphereRadius = 60f; p.attackRadius = 6f;
-			p.flyingModelYPos = 1f; p.swimmingYPos = 0f;
+			p.flyingModelYPos = 1f;
 			p.canFly = true; p.canHighFly = true;
 			p.model = model;
 			p.myRenderer = Mesh(model, "BeeYellow");
-			p.terrainLayer = Mask("Terrain");
 			p.enemyLayer = Mask("Enemy");
 			p.startingClip = new[] { B.Clip("BeeHello1", 2), B.Clip("BeeHello2", 2) };
 			p.attackingClip = new[] { B.Clip("Sting1", 0.5f), B.Clip("Sting2", 0.5f), B.Clip("Sting3", 0.5f) };
 			p.randomSoundClip = new[] { B.Clip("Buzz1", 2), B.Clip("Buzz2", 2) };
-			p.runningClip = B.Clip("Walk", 1); p.flyingClip = B.Clip("Wings", 1); p.swimmingClip = B.Clip("Swim", 1);
+			p.runningClip = B.Clip("Walk", 1); p.flyingClip = B.Clip("Wings", 1);
 			p.deathClip = B.Clip("BeeDeath", 2); p.eatingClip = B.Clip("Munch", 1);
 			p.foodPickUpClip = B.Clip("PickUp", 0.5f); p.foodDropClip = B.Clip("Drop", 0.5f);
 			p.throwHandTransform = Obj("Hand", go.transform, V(0.5f, 0.6f, 1)).transform;
@@ -322,7 +313,7 @@ public static class GamePlayScene
 		Messages(main.transform);
 		GameOver(main.transform);
 		ui.popup = B.Child<Popup>("Popup", main.transform, p => p.messageLabel = Text("PopupMessage", p.transform));
-		Btn("OkButtonClicked", ui.popup.transform);
+		Btn("OkButtonClicked", ui.popup.transform, ui.popup.OkButtonClicked);
 		ui.popup.gameObject.SetActive(false);
 
 		var joystick = Obj("Joystick", main.transform);
@@ -359,7 +350,7 @@ public static class GamePlayScene
 		ui.currencyText = Text("LevelPoints", hud);
 		ui.levelProgressSlider = B.Slider("LevelProgress", hud);
 		ui.healthSlider = Bar("Health", hud);
-		ui.waterSlider = Bar("Hunger", hud);
+		ui.waterSlider = Bar("Water", hud);
 		ui.queenSlider = Bar("QueenHealth", hud);
 		ui.sliderTransforms = new[] { (RectTransform)ui.healthSlider.transform, (RectTransform)ui.waterSlider.transform };
 		ui.gameMenuMagicSlider = B.Slider("Magic", hud, 0, 10);
@@ -469,7 +460,7 @@ public static class GamePlayScene
 	static Avatar Avatar(string name, Transform parent)
 	{
 		var go = Obj(name, parent);
-		return B.Add<Avatar>(go, a => { a.iconImage = B.Image("Icon", go.transform); a.nameText = Text("Name", go.transform); });
+		return B.Add<Avatar>(go, a => { a.iconImage = B.Image("Icon", go.transform); a.nameText = Text(name + "Name", go.transform); });
 	}
 
 	// A shop item: its button (greyed until its book is found), price, and the stock badge the UI hides at 0.
@@ -541,7 +532,6 @@ public static class GamePlayScene
 		{
 			e.firstRainTime = 0.5f; e.otherRainTime = 3f; e.rainDuration = 0.5f;
 			e.rainEffects = new[] { Effect("LightRain", effects.transform, "Rain", true), Effect("HeavyRain", effects.transform, "Downpour", true) };
-			foreach (var r in e.rainEffects) r.SetActive(false);
 			e.thunderboltEffect = Effect("ThunderboltEffect", effects.transform, "Thunderbolt", false);
 			e.heartEffect = Effect("HeartEffect", effects.transform, "Hearts", false);
 			e.floorEffect = Effect("FloorEffect", effects.transform, "Shield", false);
@@ -576,20 +566,16 @@ public static class GamePlayScene
 				new EnemyData { prefab = foes[4], maxCount = 3 },
 			};
 		});
-		game.messageController = B.Add<MessageController>(Obj("MessageController"), m =>
-		{
-			m.messagesData = GameMessages.Data();
-			m.totalRows = m.messagesData.Length;
-			m.targetPoints = new Transform[0];
-		});
+		game.messageController = B.Add<MessageController>(Obj("MessageController"), m => m.messagesData = GameMessages.Data());
 		game.dependentUnlocker = B.Add<DependentUnlocker>(Obj("DependentUnlocker"));
 	}
 
-	// An effect object whose sound plays while it shows.
+	// An effect object, hidden until shown, whose sound plays when it shows.
 	static GameObject Effect(string name, Transform parent, string clip, bool loop)
 	{
 		var go = Obj(name, parent);
 		B.Audio(go, clip, 3f, loop).playOnAwake = true;
+		go.SetActive(false);
 		return go;
 	}
 
@@ -623,7 +609,6 @@ public static class GamePlayScene
 			e.speed = 400; e.canAttack = true;
 			e.model = model; e.energyBar = energy;
 			e.lineCastEnd = Obj("LineCastEnd", go.transform, V(0, size * 0.3f, size)).transform;
-			e.linecastTargetLayer = Mask("Terrain", "Player");
 			e.graphicPrefab = mapIcon; e.icon = B.Sprite(name + "Icon");
 			e.deathSource = B.Audio(go, name + "Death", 1f);
 			e.attackSource = B.Audio(go, name + "Bite", 0.5f);
@@ -738,6 +723,7 @@ public static class GamePlayScene
 		var bolt = Obj("MagicBolt", prefabs, null, "SpecialEffect");
 		Box(bolt, V(0.6f, 0.6f, 0.6f), Vector3.zero);
 		Mesh(bolt, "Magic");
+		Body(bolt).useGravity = false; // a moving body: it strikes the bee without pushing it
 		B.Add<EffectSettings>(bolt, s => s.MoveSpeed = 20f);
 		var shooter = B.Add<SpecialEffectEnemy>(special.gameObject, s =>
 		{
@@ -776,8 +762,13 @@ public static class GamePlayScene
 			items.bossGroups[i] = B.Add<BossGroup>(group, g => g.bossType = Bosses[i]);
 			var boss = Placed(name + "Boss", (Foe)(int)Bosses[i], 600, 500, 30, group.transform, V(0, 0.1f, 0), 3f);
 			InWorld(boss, true);
-			var task = i == 0 ? TaskSpot("SpiderBossTreasure", V(x, 1, 64), 3, -1, 1, "You found the Spider Boss's treasure!") : null;
-			if (task != null) task.gameObject.SetActive(false);
+			Task task = null;
+			if (i == 0)
+			{
+				// the spider boss guards a treasure, shown once it falls
+				task = TaskSpot("SpiderBossTreasure", V(x, 1, 64), 3, -1, 1, "You found the Spider Boss's treasure!");
+				task.gameObject.SetActive(false);
+			}
 			B.Add<EnemyBoss>(boss.gameObject, b => { b.myCompleteGroup = group; b.bossCategory = Constants.BossCategory.kBossNormal; b.bossType = Bosses[i]; b.task = task; });
 			group.SetActive(false);
 

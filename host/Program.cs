@@ -75,9 +75,18 @@ public static class Program
 
 	static float Num(string s) { return float.Parse(s, inv); }
 
-	// A button's OnClick: the public method of that name on an active script of the scene.
+	// A tap on the button of that name (its OnClick), else the public method of that name on an active script of the scene.
 	static void Click(string name, string[] args)
 	{
+		var buttons = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
+			.SelectMany(t => t.GetComponentsInChildren<Button>(true)).Where(b => b.name == name).ToList();
+		if (args.Length == 0 && buttons.Count > 0)
+		{
+			var button = buttons.FirstOrDefault(b => b.isActiveAndEnabled && b.interactable);
+			if (button == null) throw new HostError("the button " + name + " is not on screen or is greyed");
+			button.Press();
+			return;
+		}
 		var found = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
 			.Select(b => new { b, m = b.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m =>
 				m.Name == name && m.GetParameters().Length == args.Length && m.DeclaringType.Assembly == typeof(Menu).Assembly) })

@@ -30,12 +30,12 @@ public static class Scenes
 			m.XNegValue = -PanelX; m.XPosValue = PanelX;
 			m.YNegValue = -PanelY; m.YPosValue = PanelY;
 		});
-		Build.Add<MenuClickHandler>(Build.Obj("MenuClickHandler"), h => h.menu = menu);
+		var handler = Build.Add<MenuClickHandler>(Build.Obj("MenuClickHandler"), h => h.menu = menu).gameObject;
 		menu.adventurePointsText = Build.Text("AdventurePoints", Build.Obj("TopBar", canvas).transform);
 
 		// Each button is named after the handler method its OnClick calls.
 		var main = Panel("MainMenu", canvas, 0, 0);
-		Buttons(main, "StartGame", "ShowUpgradesMenu", "ShowAdventurePointsFromMainMenu", "ShowMyClan", "ShowEnemyClan",
+		Buttons(main, handler, "StartGame", "ShowUpgradesMenu", "ShowAdventurePointsFromMainMenu", "ShowMyClan", "ShowEnemyClan",
 			"ShowSettings", "ShowBosses", "ShowSuperBosses", "ShowMoreGames", "GoToRate");
 		menu.mainMenuTransform = main;
 
@@ -43,12 +43,13 @@ public static class Scenes
 		menu.strengthSlider = UpgradeBar(upgrades, "Strength", out menu.strengthUpgradeText);
 		menu.attackSlider = UpgradeBar(upgrades, "Attack", out menu.attackUpgradeText);
 		menu.magicSlider = UpgradeBar(upgrades, "Magic", out menu.magicUpgradeText);
-		Buttons(upgrades, "UpgradeStrength", "UpgradeAttack", "UpgradeMagic", "ShowAdventurePointsFromUpgradesMenu", "HideUpgradesMenu");
+		Buttons(upgrades, handler, "UpgradeStrength", "UpgradeAttack", "UpgradeMagic", "ShowAdventurePointsFromUpgradesMenu", "HideUpgradesMenu");
 		menu.upgradesMenuTransform = upgrades;
 
 		var points = Panel("AdventurePointsMenu", canvas, 0, -PanelY);
 		Build.Text("FreeVideoLabel", points, "Watch a video for free Adventure Points");
-		Buttons(points, "ShowRewardedVideo", "HideAdventurePoints");
+		Buttons(points, menuGo, "ShowRewardedVideo");
+		Buttons(points, handler, "HideAdventurePoints");
 		menu.adventurePointsMenuTransform = points;
 
 		var loading = Panel("LoadingMenu", canvas, 0, -PanelY);
@@ -63,26 +64,26 @@ public static class Scenes
 			q.mediumToggle = Build.Toggle("MediumToggle", q.transform);
 			q.lowToggle = Build.Toggle("LowToggle", q.transform);
 			foreach (var t in new[] { q.highToggle, q.mediumToggle, q.lowToggle }) t.interactable = false;
-			Buttons(q.transform, "HighPressed", "MediumPressed", "LowPressed");
+			Buttons(q.transform, q.gameObject, "HighPressed", "MediumPressed", "LowPressed");
 		});
-		Buttons(settings, "HideSettings");
+		Buttons(settings, handler, "HideSettings");
 		menu.settingsMenuTransform = settings;
 
-		menu.myClanMenu = Clan("MyClanMenu", canvas, false, "HideMyClan",
+		menu.myClanMenu = Clan("MyClanMenu", canvas, handler, false, "HideMyClan",
 			"Worker Bee", "Soldier Bee", "Queen Bee", "Drone Bee", "Nurse Bee", "Scout Bee");
-		menu.enemyClanMenu = Clan("EnemyClanMenu", canvas, true, "HideEnemyClan",
+		menu.enemyClanMenu = Clan("EnemyClanMenu", canvas, handler, true, "HideEnemyClan",
 			"Ladybug Clan", "Mantis Clan", "Rhino Beetle Clan", "Scorpion Clan");
 
 		var bosses = Panel("BossesMenu", canvas, PanelX, 0);
 		foreach (var b in new[] { "Spider", "Ladybug", "Bee", "Mantis", "Rhino Beetle", "Scorpion", "Ant" })
 			Build.Text(b.Replace(" ", "") + "Boss", bosses, b + " Boss");
-		Buttons(bosses, "HideBosses");
+		Buttons(bosses, handler, "HideBosses");
 		menu.bossesMenuTransform = bosses;
 
 		var superBosses = Panel("SuperBossesMenu", canvas, PanelX, 0);
 		foreach (var b in new[] { "Lion", "Pteranodon", "Fire Ant" })
 			Build.Text(b.Replace(" ", "") + "SuperBoss", superBosses, "Super " + b);
-		Buttons(superBosses, "HideSuperBosses");
+		Buttons(superBosses, handler, "HideSuperBosses");
 		menu.superBossesMenuTransform = superBosses;
 
 		var level = Build.Child<LevelButton>("LevelButton", main);
@@ -92,7 +93,7 @@ public static class Scenes
 		Build.Text("LockLabel", level.lockSprite.transform, "locked");
 
 		menu.popup = Build.Child<Popup>("Popup", canvas, p => p.messageLabel = Build.Text("PopupMessage", p.transform));
-		Buttons(menu.popup.transform, "OkButtonClicked");
+		Buttons(menu.popup.transform, menu.popup.gameObject, "OkButtonClicked");
 		menu.popup.gameObject.SetActive(false);
 
 		BuildLiveScene();
@@ -105,9 +106,10 @@ public static class Scenes
 		return panel;
 	}
 
-	static void Buttons(Transform parent, params string[] names)
+	// Buttons whose OnClick calls the method of their name on the target, as the editor's OnClick entries do.
+	static void Buttons(Transform parent, GameObject target, params string[] names)
 	{
-		foreach (var n in names) Build.Button(n, parent);
+		foreach (var n in names) Build.Button(n, parent).onClick.AddListener(() => target.SendMessage(n));
 	}
 
 	// An upgrade's bar (1..10 points), its button, and its price, whose parent Menu hides at 10 points.
@@ -118,10 +120,10 @@ public static class Scenes
 		return bar;
 	}
 
-	static ClanMenu Clan(string name, Transform canvas, bool isEnemy, string back, params string[] members)
+	static ClanMenu Clan(string name, Transform canvas, GameObject handler, bool isEnemy, string back, params string[] members)
 	{
 		var panel = Panel(name, canvas, PanelX, 0);
-		Buttons(panel, back);
+		Buttons(panel, handler, back);
 		return Build.Add<ClanMenu>(panel.gameObject, c =>
 		{
 			c.isEnemyClan = isEnemy;

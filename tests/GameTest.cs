@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -41,5 +42,24 @@ public abstract class GameTest : IDisposable
 	protected static T Find<T>() where T : UnityEngine.Object
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	// A tap on the active button of that name, as the host's "click" does.
+	protected static void Press(string button)
+	{
+		var found = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().FirstOrDefault(b => b.name == button);
+		Assert.True(found != null, "no button " + button + " on screen");
+		found.Press();
+		EngineHost.Frame();
+	}
+
+	// The gameplay scene as the player starts it: it pauses on the in-game menu, Resume starts play.
+	protected static GameController StartPlaying()
+	{
+		Load("GamePlayScene");
+		EngineHost.Run(1);
+		Press("ResumeClicked");
+		EngineHost.Run(2);
+		return GameController.SharedController();
 	}
 }
