@@ -1146,7 +1146,7 @@ public class KTPlayer : MonoBehaviour
 			}
 			else
 			{
-				if(notActiveMateCount == 4)
+				if(notActiveMateCount == soliders.Length)
 				{
 					state = Constants.HelpState.kHelpNoFamily;
 				}
