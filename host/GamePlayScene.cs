@@ -358,7 +358,7 @@ public static class GamePlayScene
 
 		Btn("AttackClicked", hud, clicks.AttackClicked);
 		Btn("PauseClicked", hud, clicks.PauseClicked);
-		Btn("MenuPressed", hud, clicks.MenuPressed);
+		Btn("MenuPressed", hud, clicks.MenuPressed, ui.UpdateMenuUI);
 		Btn("CameraClicked", hud, clicks.CameraClicked);
 		Btn("CallClicked", hud, clicks.CallClicked);
 		Btn("FlyPressed", hud, clicks.FlyPressed);
