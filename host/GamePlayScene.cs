@@ -138,6 +138,7 @@ public static class GamePlayScene
 		var ground = Obj("Terrain", null, null, "Terrain", "Terrain");
 		Box(ground, V(2000, 10, 2000), V(0, -5, 0));
 		Mesh(ground, "Grass");
+		Box(Obj("Pond", null, V(-12, 0, -28), "Water", "Water"), V(6, 0.2f, 6), V(0, -0.1f, 0));
 
 		var food = Obj("Mushrooms");
 		Vector3[] mushrooms = { V(0, 0.5f, 8), V(-4, 0.5f, 8), V(0, 0.5f, -8), V(14, 0.5f, -24), V(14, 0.5f, -30) };

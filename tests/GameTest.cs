@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
 		EngineHost.Reset();
 		HostInput.Clear();
 		AdManager.rewardedVideoAvailable = true;
+		UnityEngine.Random.InitState(3); // where enemies are placed and go: the same each run
 		Scenes.Register();
 	}
 

@@ -285,6 +285,7 @@ public class KTPlayer : MonoBehaviour
 			if(other.gameObject.CompareTag("Water"))
 			{
 				isOnWater = true;
+				GameController.SharedController().uiController.ShowDrinkButton(true);
 				
 				SetGroundedPos();
 			}
@@ -320,6 +321,7 @@ public class KTPlayer : MonoBehaviour
 		if(other.gameObject.CompareTag("Water"))
 		{
 			isOnWater = false;
+			GameController.SharedController().uiController.ShowDrinkButton(false);
 			
 			SetGroundedPos();
 		}
