@@ -142,12 +142,18 @@ public static class Program
 			var ui = UnityEngine.Object.FindObjectsOfType<UIController>().FirstOrDefault();
 			var health = ui != null && ui.healthSlider != null ? ui.healthSlider.GetComponent<Slider>() : null;
 			Console.WriteLine("bee at " + Vec(bee.transform.position) + " " + Field(bee, "state")
-				+ (health != null ? " health " + health.value.ToString("0", inv) + "/" + health.maxValue.ToString("0", inv) : ""));
+				+ (health != null ? " health " + health.value.ToString("0", inv) + "/" + health.maxValue.ToString("0", inv) : "")
+				+ (bee.myRenderer != null && bee.myRenderer.material != null ? " looks " + bee.myRenderer.material.name : "")
+				+ (RenderSettings.fog ? ", in fog" : ""));
 			foreach (var e in UnityEngine.Object.FindObjectsOfType<Enemy>())
 			{
 				float d = Vector3.Distance(e.transform.position, bee.transform.position);
-				if (d <= 40) Console.WriteLine("enemy " + e.name + " at " + d.ToString("0.0", inv) + " m " + Field(e, "state") + " health " + Field(e, "health"));
+				var bar = e.energyBar != null ? e.energyBar.GetComponent<EnergyBarToolkit.FilledRendererUGUI>() : null;
+				if (d <= 40) Console.WriteLine("enemy " + e.name + " at " + d.ToString("0.0", inv) + " m " + Field(e, "state") + " health " + Field(e, "health")
+					+ (bar != null ? " bar " + Colour(bar.spriteBarColor) : ""));
 			}
+			var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).Distinct();
+			Console.WriteLine("playing: " + string.Join(", ", sounds));
 		}
 		else
 		{
@@ -172,7 +178,14 @@ public static class Program
 		if (slider != null) Console.WriteLine(t.name + ": " + slider.value.ToString("0.##", inv) + "/" + slider.maxValue.ToString("0.##", inv));
 		if (toggle != null) Console.WriteLine(t.name + ": " + (toggle.isOn ? "on" : "off"));
 		if (button != null) Console.WriteLine("[" + t.name + "]" + (button.interactable ? "" : " (disabled)"));
+		var field = t.GetComponent<InputField>();
+		if (field != null) Console.WriteLine(t.name + ": [" + field.text + "]");
 		foreach (Transform child in t) ShowUI(child, root);
+	}
+
+	static string Colour(Color c)
+	{
+		return c == Color.red ? "red" : c == Color.yellow ? "yellow" : c == Color.green ? "green" : c.ToString();
 	}
 
 	static string Vec(Vector3 v)
