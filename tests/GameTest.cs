@@ -45,6 +45,22 @@ public abstract class GameTest : IDisposable
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
+	protected static T Named<T>(string name) where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name);
+	}
+
+	// The lines printed while the action runs.
+	protected static string[] Printed(Action action)
+	{
+		var output = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(output);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+	}
+
 	// A tap on the active button of that name, as the host's "click" does.
 	protected static void Press(string button)
 	{

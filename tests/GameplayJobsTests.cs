@@ -24,8 +24,6 @@ public class GameplayJobsTests : GameTest
 		Controller.UpdateMessageCountNumber(message < 0 ? (int)type : message);
 	}
 
-	static T Named<T>(string name) where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name); }
-
 	static bool Shown(string name) { return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name); }
 
 	static bool Playing(string clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == clip); }

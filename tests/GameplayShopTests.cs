@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,22 +10,6 @@ using EnemyState = Constants.EnemyState;
 // The gameplay scene's shop, power-ups, settings, edit screen, game over, ads, effects, Escape and the phone-only jobs (G10-G18).
 public class GameplayShopTests : GameTest
 {
-	static T Named<T>(string name) where T : Component
-	{
-		return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name);
-	}
-
-	// The lines printed while the action runs.
-	static string[] Printed(Action action)
-	{
-		var output = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(output);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-	}
-
 	static AudioSource Source(string clip)
 	{
 		return UnityEngine.Object.FindObjectsOfType<AudioSource>().First(s => s.clip != null && s.clip.name == clip);

@@ -29,11 +29,6 @@ public class MenuJobsTests : GameTest
 		NewLaunch();
 	}
 
-	static T Named<T>(string name) where T : Component
-	{
-		return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.name == name);
-	}
-
 	static void At(Transform panel, float x, float y)
 	{
 		Assert.True(Vector3.Distance(panel.localPosition, new Vector3(x, y, 0)) < 0.01f, panel.name + " at " + panel.localPosition);
@@ -217,13 +212,8 @@ public class MenuJobsTests : GameTest
 	{
 		OpenMenu();
 		var click = Find<MenuClickHandler>();
-		var output = new StringWriter();
-		var console = Console.Out;
-		Console.SetOut(output);
-		try { click.ShowMoreGames(); click.GoToRate(); }
-		finally { Console.SetOut(console); }
 		Assert.Equal(new[] { "[ads] more apps shown", "[OpenURL] " + GameplayClickHandler.GetRateURL() },
-			output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+			Printed(() => { click.ShowMoreGames(); click.GoToRate(); }));
 
 		EngineHost.Frame();
 		Assert.False(EngineHost.QuitRequested);
