@@ -30,6 +30,7 @@ public static class GamePlayScene
 	public static void Build()
 	{
 		B.Add<KTInApp>(Obj("KTInApp")); // awake before GameController.OnEnable looks for it
+		B.Add<ShareController>(Obj("ShareController"));
 		game = B.Add<GameController>(Obj("GameController"), g => g.adShowTimeInSeconds = 60f);
 		clicks = B.Add<GameplayClickHandler>(Obj("GameplayClickHandler"), h =>
 		{
@@ -205,7 +206,6 @@ public static class GamePlayScene
 		hive = Obj("Hive", null, V(30, 0, -30)).transform;
 		Mesh(hive.gameObject, "Hive");
 		Spot("WorkerHome", hive, V(0, 2, 0), V(12, 6, 12), "WorkerHome");
-		Spot("QueenFeedingArea", hive, V(0, 2, 0), V(20, 6, 20), "QueenFoodEater");
 
 		cameraPath = B.Add<SWS.PathManager>(Obj("CameraPath"));
 	}
@@ -409,12 +409,10 @@ public static class GamePlayScene
 		ui.strengthSlider = B.Slider("StrengthBar", shop, 0, 10);
 		ui.attackSlider = B.Slider("AttackBar", shop, 0, 10);
 		ui.magicSlider = B.Slider("MagicBar", shop, 0, 10);
-		ui.strengthUpgradeText = Text("StrengthPrice", Obj("StrengthPriceTag", shop).transform);
-		ui.attackUpgradeText = Text("AttackPrice", Obj("AttackPriceTag", shop).transform);
-		ui.magicUpgradeText = Text("MagicPrice", Obj("MagicPriceTag", shop).transform);
-		Btn("UpgradeStrength", shop, clicks.UpgradeStrength);
-		Btn("UpgradeAttack", shop, clicks.UpgradeAttack);
-		Btn("UpgradeMagic", shop, clicks.UpgradeMagic);
+		// each price sits inside its upgrade button, which UIController hides at 10 points
+		ui.strengthUpgradeText = Text("StrengthPrice", Btn("UpgradeStrength", shop, clicks.UpgradeStrength).transform);
+		ui.attackUpgradeText = Text("AttackPrice", Btn("UpgradeAttack", shop, clicks.UpgradeAttack).transform);
+		ui.magicUpgradeText = Text("MagicPrice", Btn("UpgradeMagic", shop, clicks.UpgradeMagic).transform);
 		ui.menuInvincibilityButton = PowerUp("Invincibility", shop, clicks.InvincibilityMenuPressed, out ui.invincibilityButtonText, out ui.currentInvincibilitiesText);
 		ui.menuHealButton = PowerUp("Healing", shop, clicks.HealingMenuPressed, out ui.healingButtonText, out ui.currentHealingsText);
 		ui.menuFireballButton = PowerUp("Fireball", shop, clicks.FireballMenuPressed, out ui.fireballButtonText, out ui.currentFireballsText);
@@ -647,6 +645,7 @@ public static class GamePlayScene
 		bee.soliders = soldiers.ToArray();
 		var queenPath = Path("QueenPath", "Queen", V(15, 1, 10), V(45, 1, -10), V(45, 1, -30));
 		items.queen = bee.queen = MakeHelper("Queen", "Queen", HelperType.kQueen, 0, 0, queenPath, null, V(10, 0.1f, 30));
+		Box(Obj("QueenFeedingArea", items.queen.transform, V(0, 2, 0), "QueenFoodEater"), V(12, 6, 12), Vector3.zero, true); // her eating limit goes with her
 	}
 
 	static Helper[] Group(string kind, HelperType type, int category, KTPath path, Transform work, params Vector3[] at)

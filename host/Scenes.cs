@@ -40,10 +40,10 @@ public static class Scenes
 		menu.mainMenuTransform = main;
 
 		var upgrades = Panel("UpgradesMenu", canvas, 0, -PanelY);
-		menu.strengthSlider = UpgradeBar(upgrades, "Strength", out menu.strengthUpgradeText);
-		menu.attackSlider = UpgradeBar(upgrades, "Attack", out menu.attackUpgradeText);
-		menu.magicSlider = UpgradeBar(upgrades, "Magic", out menu.magicUpgradeText);
-		Buttons(upgrades, handler, "UpgradeStrength", "UpgradeAttack", "UpgradeMagic", "ShowAdventurePointsFromUpgradesMenu", "HideUpgradesMenu");
+		menu.strengthSlider = UpgradeBar(upgrades, handler, "Strength", out menu.strengthUpgradeText);
+		menu.attackSlider = UpgradeBar(upgrades, handler, "Attack", out menu.attackUpgradeText);
+		menu.magicSlider = UpgradeBar(upgrades, handler, "Magic", out menu.magicUpgradeText);
+		Buttons(upgrades, handler, "ShowAdventurePointsFromUpgradesMenu", "HideUpgradesMenu");
 		menu.upgradesMenuTransform = upgrades;
 
 		var points = Panel("AdventurePointsMenu", canvas, 0, -PanelY);
@@ -91,6 +91,7 @@ public static class Scenes
 		level.starSprites = new[] { Build.Image("Star1", level.transform, "Star"), Build.Image("Star2", level.transform, "Star"), Build.Image("Star3", level.transform, "Star") };
 		level.lockSprite = Build.Image("Lock", level.transform, "Lock");
 		Build.Text("LockLabel", level.lockSprite.transform, "locked");
+		level.lockSprite.gameObject.SetActive(false); // level 1 is always open, as Init(1, true, 0) leaves it
 
 		menu.popup = Build.Child<Popup>("Popup", canvas, p => p.messageLabel = Build.Text("PopupMessage", p.transform));
 		Buttons(menu.popup.transform, menu.popup.gameObject, "OkButtonClicked");
@@ -112,11 +113,12 @@ public static class Scenes
 		foreach (var n in names) Build.Button(n, parent).onClick.AddListener(() => target.SendMessage(n));
 	}
 
-	// An upgrade's bar (1..10 points), its button, and its price, whose parent Menu hides at 10 points.
-	static Slider UpgradeBar(Transform panel, string name, out Text price)
+	// An upgrade's bar (1..10 points) and its button with the price inside, which Menu hides at 10 points.
+	static Slider UpgradeBar(Transform panel, GameObject handler, string name, out Text price)
 	{
 		var bar = Build.Slider(name + "Bar", panel, 0, 10, 0);
-		price = Build.Text(name + "Price", Build.Image(name + "PriceTag", panel, "PriceTag").transform);
+		Buttons(panel, handler, "Upgrade" + name);
+		price = Build.Text(name + "Price", panel.Find("Upgrade" + name));
 		return bar;
 	}
 

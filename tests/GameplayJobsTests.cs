@@ -278,23 +278,26 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G6_AMushroomDroppedAwayFromTheQueenJustLiesThereButByHerItFeedsHer()
+	public void G6_AMushroomDroppedAtTheHiveBeforeTheQueenComesJustLiesThereButByHerItFeedsHer()
 	{
-		Stage(KTMessageType.kQueenFood1);
-		Controller.UnlockQueen();
-		Controller.MoveQueen();
-		var game = Play();
-		var ui = game.uiController;
-		var bee = game.player;
-		var queenBar = ui.queenSlider.GetComponent<Slider>();
+		var bee = Play().player;
 		var mushroom = Named<Food>("Mushroom4").transform;
 		Touch(bee, mushroom);
 		Press("PickUpPressed");
-		bee.transform.position = new Vector3(0, 0, -20);
+		bee.transform.position = Named<Transform>("Hive").position;
+		EngineHost.Run(0.1f);
 		Press("DropDownPressed");
 		Near(bee.transform.TransformPoint(new Vector3(0, 0.5f, 2.5f)), mushroom.position);
 		Assert.Equal(0, Controller.GetCurrency());
 
+		Stage(KTMessageType.kQueenFood1);
+		Controller.UnlockQueen();
+		Controller.MoveQueen();
+		var game = StartPlaying();
+		var ui = game.uiController;
+		bee = game.player;
+		var queenBar = ui.queenSlider.GetComponent<Slider>();
+		mushroom = Named<Food>("Mushroom4").transform;
 		Touch(bee, mushroom);
 		Press("PickUpPressed");
 		bee.transform.position = bee.queen.transform.position + new Vector3(-5, 0, 0);

@@ -41,9 +41,15 @@ public class GameplayShopTests : GameTest
 
 		Press("HealingMenuPressed");
 		Assert.True(ui.popup.IsPopupActive());
+		Assert.Equal("Not enough Adventure\nPoints to purchase this item.", ui.popup.messageLabel.text);
 		Press("OkButtonClicked");
 		Assert.False(ui.popup.IsPopupActive());
 		Assert.Equal(1, Controller.GetHealings());
+
+		Controller.UpdateCurrency(51000);
+		for (int i = 0; i < 8; i++) Press("UpgradeStrength");
+		Assert.Equal(10f, ui.strengthSlider.value);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == "UpgradeStrength"); // the button went with its price
 	}
 
 	// G16's heart, floor and thunder effects are the power-ups' own: they show and go here.
@@ -277,7 +283,8 @@ public class GameplayShopTests : GameTest
 		var clicks = Find<GameplayClickHandler>(); // the menu hides these buttons; their handlers reach the store on iPhone only
 		Assert.Empty(Printed(() => { clicks.PurchaseInApp1(); clicks.PurchaseInApp2(); clicks.RemoveAdsPressed(); clicks.RestorePurchasesPressed(); }));
 
-		// what the iPhone branches of PurchaseInApp1 and RestorePurchasesPressed call
+		// what the iPhone branches of SharePressed, PurchaseInApp1 and RestorePurchasesPressed call
+		Assert.Empty(Printed(() => ShareController.SharedController().ShowView("Come check out Honey Bee.")));
 		var store = KTInApp.SharedController();
 		Assert.Contains("purchase failed with error stand-in store: unpaid", Printed(() => store.Purchase(Controller.adventurePoints30000InApp, null)));
 		Assert.Contains("restore failed with error stand-in store: unpaid", Printed(() => store.RestorePurchases()));

@@ -73,6 +73,8 @@ public class MenuJobsTests : GameTest
 
 		click.UpgradeStrength();
 		Assert.True(menu.popup.IsPopupActive());
+		Assert.Equal("Not enough Adventure\nPoints to Upgrade.", menu.popup.messageLabel.text);
+		Assert.Equal((270, 200, "100"), (Controller.GetStrength(), Controller.GetStrengthUpgradePrice(), menu.adventurePointsText.text));
 		menu.popup.OkButtonClicked();
 		Assert.False(menu.popup.IsPopupActive());
 
@@ -80,7 +82,7 @@ public class MenuJobsTests : GameTest
 		for (int i = 0; i < 8; i++) click.UpgradeStrength();
 		Assert.Equal(10f, menu.strengthSlider.value);
 		Assert.Equal("0", menu.adventurePointsText.text);
-		Assert.False(menu.strengthUpgradeText.transform.parent.gameObject.activeSelf);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == "UpgradeStrength"); // the button went with its price
 		Assert.True(menu.attackUpgradeText.transform.parent.gameObject.activeSelf);
 	}
 
@@ -247,6 +249,7 @@ public class MenuJobsTests : GameTest
 
 		// LevelButton.Init is called by no script: its caller here is the test.
 		var level = Find<LevelButton>();
+		Assert.Equal(("1", false), (level.numberLabel.text, level.lockSprite.gameObject.activeSelf)); // level 1 is always open
 		level.Init(3, false, 0);
 		Assert.Equal("3", level.numberLabel.text);
 		Assert.True(level.lockSprite.gameObject.activeSelf);

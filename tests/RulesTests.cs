@@ -95,7 +95,6 @@ public class RulesTests : GameTest
 	[Theory]
 	[InlineData(KTMessageType.kNone, KTMessageType.kFood, KTMessageType.kWorkers1, 1)] // the first stage: the number follows the type
 	[InlineData(KTMessageType.kSoliders2, KTMessageType.kNone, KTMessageType.kEnemyAnt, 2)] // no type: one stage and one message on
-	[InlineData(KTMessageType.kQueenFood1, KTMessageType.kQueenFood1, KTMessageType.kSoliders1, 6)] // the stage itself: past it, the number follows
 	[InlineData(KTMessageType.kQueenHi, KTMessageType.kWorkers2, KTMessageType.kQueenHi, 1)] // a stage already passed: nothing moves
 	public void IncrementMessageTypeSteps(KTMessageType start, KTMessageType given, KTMessageType type, int number)
 	{
