@@ -645,7 +645,7 @@ public static class GamePlayScene
 		bee.soliders = soldiers.ToArray();
 		var queenPath = Path("QueenPath", "Queen", V(15, 1, 10), V(45, 1, -10), V(45, 1, -30));
 		items.queen = bee.queen = MakeHelper("Queen", "Queen", HelperType.kQueen, 0, 0, queenPath, null, V(10, 0.1f, 30));
-		Box(Obj("QueenFeedingArea", items.queen.transform, V(0, 2, 0), "QueenFoodEater"), V(12, 6, 12), Vector3.zero, true); // her eating limit goes with her
+		Box(Obj("QueenFeedingArea", items.queen.transform, V(0, 2, 0), "QueenFoodEater"), V(8, 6, 8), Vector3.zero, true); // her eating limit goes with her
 	}
 
 	static Helper[] Group(string kind, HelperType type, int category, KTPath path, Transform work, params Vector3[] at)

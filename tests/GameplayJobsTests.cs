@@ -300,7 +300,7 @@ public class GameplayJobsTests : GameTest
 		mushroom = Named<Food>("Mushroom4").transform;
 		Touch(bee, mushroom);
 		Press("PickUpPressed");
-		bee.transform.position = bee.queen.transform.position + new Vector3(-5, 0, 0);
+		bee.transform.position = bee.queen.transform.position + new Vector3(-3, 0, 0);
 		EngineHost.Run(0.1f);
 		Assert.True(queenBar.value < 1);
 		Press("DropDownPressed");

@@ -6,9 +6,6 @@ public static class AdManager
 	public static bool duringGamePlay;
 	public static bool rewardedVideoAvailable = true;
 
-	// the rewarded video's completion callback, as registered (null once dropped)
-	public static Action RewardVideoCompletion { get; private set; }
-
 	public static void Init()
 	{
 	}
@@ -36,13 +33,12 @@ public static class AdManager
 		return true;
 	}
 
+	// off Android and iPhone the game completes the video itself, so nothing here calls back
 	public static void RegisterRewardVideoCompletion(Action callback)
 	{
-		RewardVideoCompletion = callback;
 	}
 
 	public static void UnRegisterRewardVideoCompletion()
 	{
-		RewardVideoCompletion = null;
 	}
 }

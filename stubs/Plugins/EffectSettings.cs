@@ -5,14 +5,12 @@ public class EffectSettings : MonoBehaviour
 {
 	public GameObject Target;
 	public float MoveSpeed = 10f;
-	public float DeactivateTimeDelay = 4f;
-	public float LifeTimeAfterCollision = 1f;
 
 	bool arrived;
 
 	void Start()
 	{
-		Destroy(gameObject, DeactivateTimeDelay);
+		Destroy(gameObject, 4f); // the effect's deactivate delay
 	}
 
 	void Update()
@@ -23,7 +21,7 @@ public class EffectSettings : MonoBehaviour
 		if ((transform.position - target).sqrMagnitude < 0.0001f)
 		{
 			arrived = true;
-			Destroy(gameObject, LifeTimeAfterCollision);
+			Destroy(gameObject, 1f); // its life after the hit
 		}
 	}
 }

@@ -5,19 +5,18 @@ namespace EnergyBarToolkit
 {
 	public class EnergyBar : MonoBehaviour
 	{
-		public int valueMin = 0;
 		public int valueMax = 100;
 		public int valueCurrent = 50;
 
 		public void SetValueMax(int max)
 		{
 			valueMax = max;
-			valueCurrent = Mathf.Clamp(valueCurrent, valueMin, valueMax);
+			valueCurrent = Mathf.Clamp(valueCurrent, 0, valueMax);
 		}
 
 		public void SetValueCurrent(int value)
 		{
-			valueCurrent = Mathf.Clamp(value, valueMin, valueMax);
+			valueCurrent = Mathf.Clamp(value, 0, valueMax);
 		}
 	}
 

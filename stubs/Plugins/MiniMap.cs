@@ -2,7 +2,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum ItemEffect { Pulse, Fade, None }
+public enum ItemEffect { None = 2 }
 
 public class bl_MiniMap : MonoBehaviour
 {
@@ -21,9 +21,6 @@ public class bl_MiniMapItem : MonoBehaviour
 
 	GameObject icon;
 	bool iconDestroyed;
-
-	// the icon standing for this item on the minimap (null before Start and once destroyed)
-	public GameObject IconInstance { get { return icon; } }
 
 	void Start()
 	{

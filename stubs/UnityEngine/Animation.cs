@@ -24,7 +24,6 @@ namespace UnityEngine
 		string m_Playing;
 
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
-		public bool isPlaying { get { return m_Playing != null; } }
 		public bool IsPlaying(string name) { return m_Playing == name; }
 
 		public void AddClip(AnimationClip clip, string newName)

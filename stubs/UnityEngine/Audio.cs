@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): AudioClip and AudioSource, silent but keeping what plays and for how long.
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+	public enum AudioRolloffMode { Linear = 1 }
 
 	public sealed class AudioClip : Object
 	{

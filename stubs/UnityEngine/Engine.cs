@@ -263,7 +263,6 @@ namespace UnityEngine
 		{
 			if (s_PendingScene != null) { var n = s_PendingScene; s_PendingScene = null; LoadScene(n); }
 			Time.s_FrameCount++;
-			Time.s_UnscaledDelta = dt;
 			Time.s_Unscaled += dt;
 			Time.s_Delta = dt * Time.timeScale;
 			Time.s_Time += Time.s_Delta;
@@ -300,7 +299,7 @@ namespace UnityEngine
 			if (scene.Value == null) throw new ArgumentException("Scene '" + name + "' is not registered.");
 			Console.WriteLine("[scene] " + name);
 			foreach (var go in GameObject.s_All.ToArray())
-				if (go.transform.parent == null && !go.m_DontDestroy) DestroyNow(go);
+				if (go.transform.parent == null) DestroyNow(go);
 			s_ActiveScene = name;
 			s_Suspend++;
 			try { scene.Value(); }

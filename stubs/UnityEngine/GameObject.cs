@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		internal static List<GameObject> s_All = new List<GameObject>();
 		internal List<Component> m_Components = new List<Component>();
-		internal bool m_ActiveSelf = true, m_DontDestroy;
+		internal bool m_ActiveSelf = true;
 		internal string m_Tag = "Untagged";
 		readonly Transform m_Transform;
 
@@ -67,12 +67,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { var a = Collect<T>(includeInactive, false, true); return a.Length > 0 ? a[0] : default(T); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect<T>(includeInactive, false, false); }
-		public T GetComponentInParent<T>()
-		{
-			for (var t = m_Transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(typeof(T)); if (c != null) return (T)(object)c; }
-			return default(T);
-		}
 
 		T[] Collect<T>(bool includeInactive, bool selfOnly, bool firstOnly)
 		{

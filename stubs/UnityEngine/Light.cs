@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): Light, holding its shadow setting; it lights nothing.
 namespace UnityEngine
 {
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+	public enum LightShadows { None = 0, Soft = 2 }
 
 	public class Light : Behaviour
 	{

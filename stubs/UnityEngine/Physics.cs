@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 		public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
 	}
 
 	public struct Ray
@@ -114,7 +113,7 @@ namespace UnityEngine
 		{
 			if (mode == ForceMode.Force) m_Accel += force / mass;
 			else if (mode == ForceMode.Acceleration) m_Accel += force;
-			else velocity += mode == ForceMode.Impulse ? force / mass : force;
+			else velocity += force / mass;
 		}
 		internal bool Frozen(int axis) { return (constraints & (RigidbodyConstraints)(2 << axis)) != 0; }
 		internal bool Immovable { get { return isKinematic || (constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition; } }

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool isVisible { get { return s_Visible.Contains(this); } }
 
 		// enabled, active and within the main camera's farClipPlane
@@ -52,6 +51,4 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class SkinnedMeshRenderer : Renderer { }
 }

@@ -6,13 +6,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get { var n = name; return Engine.s_Scenes.FindIndex(s => s.Key == n); } }
 	}
 
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { Engine.s_PendingScene = sceneName; }
-		public static void LoadScene(int sceneBuildIndex) { Engine.s_PendingScene = Engine.s_Scenes[sceneBuildIndex].Key; }
 		public static Scene GetActiveScene() { return new Scene { name = Engine.s_ActiveScene }; }
 	}
 }

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double s_Time, s_Unscaled, s_FixedTime, s_FixedAccum;
-		internal static float s_Delta, s_UnscaledDelta;
+		internal static float s_Delta;
 		internal static int s_FrameCount;
 		internal static bool s_InFixed;
 
@@ -12,15 +12,12 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
-		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
 		public static float unscaledTime { get { return (float)s_Unscaled; } }
-		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static int frameCount { get { return s_FrameCount; } }
 
 		internal static void Reset()
 		{
 			s_Time = s_Unscaled = s_FixedTime = s_FixedAccum = 0;
-			s_Delta = s_UnscaledDelta = 0f;
+			s_Delta = 0f;
 			s_FrameCount = 0;
 			s_InFixed = false;
 			fixedDeltaTime = 0.02f;

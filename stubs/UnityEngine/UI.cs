@@ -10,8 +10,6 @@ namespace UnityEngine.Events
 		UnityAction m_Calls;
 
 		public void AddListener(UnityAction call) { m_Calls += call; }
-		public void RemoveListener(UnityAction call) { m_Calls -= call; }
-		public void RemoveAllListeners() { m_Calls = null; }
 		public void Invoke() { if (m_Calls != null) m_Calls(); }
 	}
 
@@ -20,8 +18,6 @@ namespace UnityEngine.Events
 		UnityAction<T0> m_Calls;
 
 		public void AddListener(UnityAction<T0> call) { m_Calls += call; }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls -= call; }
-		public void RemoveAllListeners() { m_Calls = null; }
 		public void Invoke(T0 arg0) { if (m_Calls != null) m_Calls(arg0); }
 	}
 }
