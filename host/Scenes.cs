@@ -110,15 +110,21 @@ public static class Scenes
 	// Buttons whose OnClick calls the method of their name on the target, as the editor's OnClick entries do.
 	static void Buttons(Transform parent, GameObject target, params string[] names)
 	{
-		foreach (var n in names) Build.Button(n, parent).onClick.AddListener(() => target.SendMessage(n));
+		foreach (var n in names) Button(parent, target, n);
+	}
+
+	static Button Button(Transform parent, GameObject target, string name)
+	{
+		var button = Build.Button(name, parent);
+		button.onClick.AddListener(() => target.SendMessage(name));
+		return button;
 	}
 
 	// An upgrade's bar (1..10 points) and its button with the price inside, which Menu hides at 10 points.
 	static Slider UpgradeBar(Transform panel, GameObject handler, string name, out Text price)
 	{
 		var bar = Build.Slider(name + "Bar", panel, 0, 10, 0);
-		Buttons(panel, handler, "Upgrade" + name);
-		price = Build.Text(name + "Price", panel.Find("Upgrade" + name));
+		price = Build.Text(name + "Price", Button(panel, handler, "Upgrade" + name).transform);
 		return bar;
 	}
 

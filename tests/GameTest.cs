@@ -61,6 +61,19 @@ public abstract class GameTest : IDisposable
 		return output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 	}
 
+	// An active object of that name.
+	protected static bool Shown(string name)
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
+	}
+
+	// A saved game at this stage, showing its message (a tutorial stage's own number unless given).
+	protected static void Stage(KTMessageType type, int message = -1)
+	{
+		Controller.SetMessageType(type, false);
+		Controller.UpdateMessageCountNumber(message < 0 ? (int)type : message);
+	}
+
 	// A tap on the active button of that name, as the host's "click" does.
 	protected static void Press(string button)
 	{

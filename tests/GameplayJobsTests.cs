@@ -17,15 +17,6 @@ public class GameplayJobsTests : GameTest
 		return StartPlaying();
 	}
 
-	// A saved game at this stage, showing its message (a tutorial stage's own number unless given).
-	static void Stage(KTMessageType type, int message = -1)
-	{
-		Controller.SetMessageType(type, false);
-		Controller.UpdateMessageCountNumber(message < 0 ? (int)type : message);
-	}
-
-	static bool Shown(string name) { return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name); }
-
 	static bool Playing(string clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == clip); }
 
 	static float Distance(Component a, Component b) { return Vector3.Distance(a.transform.position, b.transform.position); }

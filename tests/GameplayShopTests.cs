@@ -49,7 +49,7 @@ public class GameplayShopTests : GameTest
 		Controller.UpdateCurrency(51000);
 		for (int i = 0; i < 8; i++) Press("UpgradeStrength");
 		Assert.Equal(10f, ui.strengthSlider.value);
-		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == "UpgradeStrength"); // the button went with its price
+		Assert.False(Shown("UpgradeStrength")); // the button went with its price
 	}
 
 	// G16's heart, floor and thunder effects are the power-ups' own: they show and go here.

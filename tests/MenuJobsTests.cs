@@ -82,7 +82,7 @@ public class MenuJobsTests : GameTest
 		for (int i = 0; i < 8; i++) click.UpgradeStrength();
 		Assert.Equal(10f, menu.strengthSlider.value);
 		Assert.Equal("0", menu.adventurePointsText.text);
-		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name == "UpgradeStrength"); // the button went with its price
+		Assert.False(Shown("UpgradeStrength")); // the button went with its price
 		Assert.True(menu.attackUpgradeText.transform.parent.gameObject.activeSelf);
 	}
 

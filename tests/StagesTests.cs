@@ -12,13 +12,6 @@ public class StagesTests : GameTest
 		return GameController.SharedController().messageController;
 	}
 
-	// The stage as the game leaves it: its type, then the number of its message.
-	static void Stage(KTMessageType type, int number)
-	{
-		Controller.SetMessageType(type, false);
-		Controller.UpdateMessageCountNumber(number);
-	}
-
 	[Fact]
 	public void ABossStageNamesItsBossAndTheInvasionAfterItButTheLastBossLeadsToTheClans()
 	{
