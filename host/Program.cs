@@ -55,8 +55,8 @@ public static class Program
 			case "drag":
 				// KTCamera reads the held mouse button 0 and Input.GetAxis("Mouse X").
 				Need(args, 1);
-				HostInput.SetMouseButton(0, true);
 				HostInput.SetAxis("Mouse X", Num(args[0]));
+				HostInput.SetMouseButton(0, true);
 				EngineHost.Frame();
 				HostInput.SetAxis("Mouse X", 0);
 				HostInput.SetMouseButton(0, false);

@@ -141,6 +141,17 @@ public class GameplayJobsTests : GameTest
 		stick.Release();
 		EngineHost.Run(10);
 		Assert.InRange(bee.transform.position.y, -0.1f, 0.1f);
+
+		bee.transform.eulerAngles = new Vector3(0, 90, 20); // tipped over on the ground, it rights itself
+		EngineHost.Run(4);
+		Assert.InRange(Vector3.Angle(Vector3.up, bee.transform.up), 0f, 1f);
+		stick.Hold(new Vector2(0, 3));
+		EngineHost.Run(0.5f);
+		Press("AttackClicked");
+		EngineHost.Run(0.3f);
+		Assert.Equal(Constants.PlayerState.kPlayerAttacking, bee.State); // the stick waits for the sting to end
+		EngineHost.Run(0.5f);
+		Assert.Equal(Constants.PlayerState.kPlayerWalking, bee.State);
 	}
 
 	[Fact]
@@ -188,6 +199,11 @@ public class GameplayJobsTests : GameTest
 		Assert.Equal(EnemyState.kEnemyRunning, enemy.State);
 		EngineHost.Run(3);
 		Assert.Equal(EnemyState.kEnemyAttacking, enemy.State);
+		var spot = game.player.transform.position;
+		game.player.transform.position = spot + Vector3.right * 60; // out of reach, the enemy gives up
+		EngineHost.Run(2);
+		Assert.Equal(EnemyState.kEnemyIdle, enemy.State);
+		game.player.transform.position = spot;
 		RunUntil(() => health.value < 50, 30, "the bee is not bitten low");
 		EngineHost.Run(0.1f);
 		Assert.Equal("Energy Low,\nHunt Now!", ui.msgText.text);
@@ -215,6 +231,16 @@ public class GameplayJobsTests : GameTest
 		EngineHost.Run(12);
 		Assert.True(Placed(game).Length > placed, "no enemy was placed again");
 		Assert.Equal(10, game.enemyGenerator.enemyPool.childCount);
+	}
+
+	[Fact]
+	public void G4_TheOnlyEnemyOfTheOnlyKindIsPlacedToo()
+	{
+		var game = Play();
+		var generator = game.enemyGenerator;
+		generator.enemiesData = new[] { new EnemyData { prefab = generator.enemiesData[0].prefab, maxCount = 1 } };
+		EngineHost.Run(5);
+		Assert.Single(Placed(game));
 	}
 
 	[Fact]

@@ -358,6 +358,8 @@ public class GameController : MonoBehaviour {
 			CancelInvoke ("ShowLowEnergyLabel");
 			CancelInvoke ("HideLowEnergyLabel");
 			CancelInvoke ("CheckForAds");
+			CancelInvoke ("DecreaseCounter");
+			uiController.HideAdText ();
 
 			uiController.HideMessageText ();
 			uiController.ShowGameOverItems ();

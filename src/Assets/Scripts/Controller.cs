@@ -1313,7 +1313,7 @@ public static class Controller
 	{
 		float ver = -1.0f;
 		string realVersion = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-		float.TryParse(realVersion.Substring(0, 1), out ver);
+		float.TryParse(realVersion.Split('.')[0], out ver);
 		return ver;
 	}
 	#endregion

@@ -70,6 +70,8 @@ public class KTCamera : MonoBehaviour
         {
             ChangeCameraAngles();
         }
+
+        CheckForRagdollMovement();
     }
 
     bool GetToRotate()

@@ -28,7 +28,7 @@ public class KTPath : MonoBehaviour
     {
         for (int i = 0; i < pathPoints.Length; i++)
         {
-            if (point.transform.position == pathPoints[i].transform.position)
+            if (point == pathPoints[i])
             {
                 if (pathPoints.Length - 1 > i)
                 {

@@ -675,7 +675,7 @@ public class KTPlayer : MonoBehaviour
 		Ray rangeRay = new Ray(myCollider.bounds.center, Vector3.down);
 		
 		if (Physics.Raycast(rangeRay, out raycastHitInfo, myCollider.bounds.extents.y * 2.0f, 
-		                 LayerMask.NameToLayer("Terrain")))
+		                 1 << LayerMask.NameToLayer("Terrain")))
 		{
 			if (raycastHitInfo.transform.tag.Equals("Terrain"))
 			{
@@ -829,28 +829,28 @@ public class KTPlayer : MonoBehaviour
 			
 			movingVec.y *= speedCoefficient;
 			
-			state = Constants.PlayerState.kPlayerIdle;
+			Constants.PlayerState movingState = Constants.PlayerState.kPlayerIdle;
 			
 			if (movingVec.y < 4.0f && movingVec.y > 0.0f)
 			{
-				state = Constants.PlayerState.kPlayerWalking;
+				movingState = Constants.PlayerState.kPlayerWalking;
 			}
 			else
 			{
-				state = Constants.PlayerState.kPlayerRunning;
+				movingState = Constants.PlayerState.kPlayerRunning;
 			}
 			
 			if(isHowling)
 			{
-				state = Constants.PlayerState.kPlayerIdle;
+				SetState(Constants.PlayerState.kPlayerIdle);
 			}
 			else
 			{
-				if(state == Constants.PlayerState.kPlayerWalking)
+				if(movingState == Constants.PlayerState.kPlayerWalking)
 				{
 					Walk();
 				}
-				else if(state == Constants.PlayerState.kPlayerRunning)
+				else if(movingState == Constants.PlayerState.kPlayerRunning)
 				{
 					Run();
 				}
@@ -1196,6 +1196,7 @@ public class KTPlayer : MonoBehaviour
 			
 			eatingObject.GetComponent<Food>().RemoveMapItem();
 			eatingObject.gameObject.SetActive(false);
+			eatingObject = null;
 			
 			if(playSound)
 			{

@@ -92,7 +92,7 @@ public class EnemyGenerator : MonoBehaviour {
 			for(int i=0;i<enemiesData.Length;i++){
 				EnemyData tempData = enemiesData[i];
 				monsterRange += tempData.maxCount;
-				if(num < monsterRange){
+				if(num <= monsterRange){
 					type = tempData.prefab.type;
 					break;
 				}
@@ -165,8 +165,6 @@ public class EnemyGenerator : MonoBehaviour {
 					AddEnemy(dirArr[dircount], areInitialOnes, xAndZArr[dircount], null);
 				}
 			}
-			
-			totalEnemies +=countToAdd;
 		}
 	}
 	
@@ -220,6 +218,7 @@ public class EnemyGenerator : MonoBehaviour {
 			enemy.transform.position = pos;
 			enemy.gameObject.SetActive(true);
 			enemy.Init(mate);
+			totalEnemies++;
 			
 			if(mate != null){
 				enemy.Provoked(false);
@@ -247,7 +246,7 @@ public class EnemyGenerator : MonoBehaviour {
 		
 		
 		int prefabCount = 0;
-		Enemy lastEntry = null;
+		Enemy lastEntry = enemiesData[enemiesData.Length - 1].prefab;
 		
 		int totalNumber = 3;
 		
@@ -385,7 +384,7 @@ public class EnemyGenerator : MonoBehaviour {
 		}else{	
 			if(enemyList.Contains(enemy)){
 				enemyList.Remove(enemy);
-				Destroy(enemy);
+				Destroy(enemy.gameObject);
 			}
 		}
 	}

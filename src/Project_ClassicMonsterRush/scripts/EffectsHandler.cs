@@ -123,6 +123,7 @@ public class EffectsHandler : MonoBehaviour
 			heartEffect.SetActive(false);
 		}
 		heartEffect.SetActive(true);
+		CancelInvoke("HideHeartEffect");
 		Invoke("HideHeartEffect",4);
 	}
 
@@ -133,6 +134,7 @@ public class EffectsHandler : MonoBehaviour
 			floorEffect.SetActive(false);
 		}
 		floorEffect.SetActive(true);
+		CancelInvoke("HideFloorEffect");
 		Invoke("HideFloorEffect" , 4);
 	}
 }

@@ -77,7 +77,7 @@ public class KTSlider : MonoBehaviour
 		{
 			hasCalledLessThan20Delegate = false;
 		}
-		else if(slider.value > Fraction(0.3f) && hasCalledLessThan30Delegate)
+		if(slider.value > Fraction(0.3f) && hasCalledLessThan30Delegate)
 		{
 			hasCalledLessThan30Delegate = false;
 		}
@@ -100,6 +100,7 @@ public class KTSlider : MonoBehaviour
 		slider.value = slider.maxValue;
 		hasCalledLessThan20Delegate = false;
 		hasCalledLessThan30Delegate = false;
+		hasCalledEmptyDelegate = false;
 	}
 
 }

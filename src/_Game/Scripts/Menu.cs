@@ -107,10 +107,11 @@ public class Menu : MonoBehaviour
 			return;
 		}
 
-		if(!isMoving)
+		if(isMoving)
 		{
-			isMoving = true;
+			return;
 		}
+		isMoving = true;
 
 		if(isInstant)
 		{

@@ -499,6 +499,7 @@ public class Enemy : MonoBehaviour {
 			StartCoroutine(TurnOffRenderer());
 		}
 
+		CancelInvoke("RegisterForVolumeEvents");
 		UnRegisterForVolumeEvents();
 		
 		gameObject.tag = "Untagged";
@@ -830,6 +831,7 @@ public class Enemy : MonoBehaviour {
 		if (state == Constants.EnemyState.kEnemyRunning || state == Constants.EnemyState.kEnemyAttacking) {
 			isSafe = true;
 			state = Constants.EnemyState.kEnemyIdle;
+			CancelInvoke("DecreasePlayerHealth");
 			PlayIdleAnimation();
 			StopLooking();
 		}

@@ -264,7 +264,7 @@ namespace IXTADOR
 				if(hit.transform.tag.Equals("Terrain"))
 				{
 					Quaternion targetRot = Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
-					targetRot.eulerAngles = new Vector3(targetRot.eulerAngles.x, targetRot.eulerAngles.y, myTransform.rotation.z);
+					targetRot.eulerAngles = new Vector3(targetRot.eulerAngles.x, targetRot.eulerAngles.y, myTransform.eulerAngles.z);
 					myTransform.rotation = Quaternion.Lerp(myTransform.rotation, targetRot, Time.deltaTime * 2);
 				}
 				else

@@ -81,7 +81,7 @@ public class InvasionController : MonoBehaviour
 			newEnemy.isColliderTriggerEnemy = true;
 			newEnemy.canColliderTriggerEnemyBeAttacked = true;
 
-			Vector3 pos = GetEnemyPosition (GameController.SharedController ().enemyGenerator.placementDifference * 0.25f, GameController.SharedController ().player.transform.position.y + 5.0f, i+1);
+			Vector3 pos = GetEnemyPosition (GameController.SharedController ().enemyGenerator.placementDifference * 0.25f, GameController.SharedController ().player.transform.position.y + 5.0f, i);
 			RaycastHit hit;
 			if (Physics.Raycast (pos, Vector3.down, out hit))
 			{

@@ -514,7 +514,7 @@ public class Helper : MonoBehaviour
 	{
 		RaycastHit hit;
 		Ray ray = new Ray(myCollider.bounds.center, Vector3.down);
-		if (Physics.Raycast (ray, out hit, myCollider.bounds.extents.y*2.0f, LayerMask.NameToLayer ("Terrain")))
+		if (Physics.Raycast (ray, out hit, myCollider.bounds.extents.y*2.0f, 1 << LayerMask.NameToLayer ("Terrain")))
 		{
 			if (hit.transform.tag.Equals ("Terrain"))
 			{
