@@ -24,10 +24,7 @@ public class ClanMenu : MonoBehaviour {
     {
         for (int i = 0; i < clanMembers.Length; i++)
         {
-            var idleAnimation = idleAnimName;
-
-            string anim = idleAnimation;
-            clanMembers[i].GetComponent<Animation>().CrossFade(anim);
+            clanMembers[i].GetComponent<Animation>().CrossFade(idleAnimName);
         }
     }
 

@@ -12,10 +12,10 @@ public static class Controller
 	private const string killsKey = "Kkalsdklasdkasl";
 	private const string currencyKey = "Mlksdlasksalklk";
 	private const string totalCurrencyKey = "Tkasldasjdasj";
-	private const string strengthUpgradePrice = "Spdasl;dsalksadkl";
-	private const string speedUpgradePrice = "St;dsalksadkl";
-	private const string magicUpgradePrice = "Sm;dsalksadkl";
-	private const string attackUpgradePrice = "AGDLalsk-popo";
+	private const string strengthUpgradePriceKey = "Spdasl;dsalksadkl";
+	private const string speedUpgradePriceKey = "St;dsalksadkl";
+	private const string magicUpgradePriceKey = "Sm;dsalksadkl";
+	private const string attackUpgradePriceKey = "AGDLalsk-popo";
 	private const string rainKey = "Rkawldsak";
 	private const string playerAttackKey = "PAalsdkasldjsa";
 	private const string dayTimeKey = "dKTlwadjkasjaskjd";
@@ -328,7 +328,7 @@ public static class Controller
 		{
 			if(!IsBossKilled(type))
 			{
-				if((int) type == 0)
+				if(type == Constants.EnemyBossType.kBossNone)
 				{
 					continue;
 				}
@@ -356,7 +356,7 @@ public static class Controller
 		{
 			if(!IsSuperBossKilled(type))
 			{
-				if((int) type == 0)
+				if(type == Constants.EnemyBossType.kBossNone)
 				{
 					continue;
 				}
@@ -738,22 +738,22 @@ public static class Controller
 	#region UpgradePrice
 	public static  int GetStrengthUpgradePrice()
 	{
-		return GetValue(strengthUpgradePrice);
+		return GetValue(strengthUpgradePriceKey);
 	}
 	
 	public static  int GetSpeedUpgradePrice()
 	{
-		return GetValue(speedUpgradePrice);
+		return GetValue(speedUpgradePriceKey);
 	}
 	
 	public static  int GetAttackUpgradePrice()
 	{
-		return GetValue(attackUpgradePrice);
+		return GetValue(attackUpgradePriceKey);
 	}
 	
 	public static int GetMagicUpgradePrice()
 	{
-		return GetValue(magicUpgradePrice);
+		return GetValue(magicUpgradePriceKey);
 	}
 	#endregion
 	
@@ -799,7 +799,7 @@ public static class Controller
 	public static void UpdateAttack()
 	{
 		SetAttack(attackIncreaseValue + GetAttack());
-		UpdateAttackpgradePrice();
+		UpdateAttackUpgradePrice();
 	}
 	#endregion
 	
@@ -974,7 +974,7 @@ public static class Controller
 	{
 		if(GameController.SharedController())
 		{
-			if((int) type == 0)
+			if(type == Constants.BossCategory.kBossNormal)
 			{
 				if(AreAllBossesDefeated())
 				{
@@ -1131,22 +1131,22 @@ public static class Controller
 	
 	private static void UpdateStrengthUpgradePrice()
 	{
-		DoubleAmount(strengthUpgradePrice, GetStrengthUpgradePrice());
+		DoubleAmount(strengthUpgradePriceKey, GetStrengthUpgradePrice());
 	}
 	
 	private static void UpdateMagicUpgradePrice()
 	{
-		DoubleAmount(magicUpgradePrice, GetMagicUpgradePrice());
+		DoubleAmount(magicUpgradePriceKey, GetMagicUpgradePrice());
 	}
 	
 	private static void UpdateSpeedUpgradePrice()
 	{
-		DoubleAmount(speedUpgradePrice, GetSpeedUpgradePrice());
+		DoubleAmount(speedUpgradePriceKey, GetSpeedUpgradePrice());
 	}
 	
-	private static void UpdateAttackpgradePrice()
+	private static void UpdateAttackUpgradePrice()
 	{
-		DoubleAmount(attackUpgradePrice, GetAttackUpgradePrice());
+		DoubleAmount(attackUpgradePriceKey, GetAttackUpgradePrice());
 	}
 	
 	private static int GetPoints(int currentValue, int increaseValue, int startingValue)
@@ -1240,14 +1240,14 @@ public static class Controller
 			{
 				UpdateRewardVideoValue();
 				SetStrength(strengthStartingValue);
-				SetSpeed(10);
-				SetMagic(10);
+				SetSpeed(speedStartingValue);
+				SetMagic(magicStartingValue);
 				SetAttack(attackStartingValue);
 				
 				UpdateSpeedUpgradePrice();
 				UpdateStrengthUpgradePrice();
 				UpdateMagicUpgradePrice();
-				UpdateAttackpgradePrice();
+				UpdateAttackUpgradePrice();
 				
 				SetMusicValue(1.0f);
 				SetSFXValue(1.0f);
@@ -1286,25 +1286,24 @@ public static class Controller
 	#region TimeStuff
 	public static int GetCurrentTime()
 	{
-		DateTime AppStart = new DateTime(1970,1,1,0,0,0, System.DateTimeKind.Utc);
-		int now = (int) (DateTime.UtcNow - AppStart).TotalSeconds;
-		return now;
+		DateTime epoch = new DateTime(1970,1,1,0,0,0, System.DateTimeKind.Utc);
+		return (int) (DateTime.UtcNow - epoch).TotalSeconds;
 	}
 	#endregion
 	
 	#region ProductionCode
 	public static Constants.AdventuresData GetAdventuresData()
 	{
-		string level = string.Empty;
-		string plotType = string.Empty;
-		int[] intArr = new int[1];
-		int step = 0;
-		Constants.EnemyType[] enemyTypes = new Constants.EnemyType[1];
+		string heading = string.Empty;
+		string description = string.Empty;
+		int[] killCount = new int[1];
+		int bonusValue = 0;
+		Constants.EnemyType[] targetTypes = new Constants.EnemyType[1];
 		Constants.ExtraType extraType = Constants.ExtraType.kExtraNone;
-		int startLayout = 0;
+		int extraCount = 0;
 		
-		return new Constants.AdventuresData(level, plotType, intArr, step, 
-			enemyTypes, extraType, startLayout);
+		return new Constants.AdventuresData(heading, description, killCount, bonusValue, 
+			targetTypes, extraType, extraCount);
 	}
 	#endregion
 	
@@ -1455,8 +1454,7 @@ public static class Controller
 				"_" + workerCategory + "_" + workerCategory.GetHashCode(), 212);
 			IncrementUnlockedWorker();
 		}
-		bool isOk = AreAllWorkersUnlocked(workerCategory);
-		return isOk;
+		return AreAllWorkersUnlocked(workerCategory);
 	}
 	
 	public static bool IsSoliderUnlocked(int soliderNum, int soliderCategory)
@@ -1478,8 +1476,7 @@ public static class Controller
 				"_" + soliderCategory + "_" + soliderCategory.GetHashCode(), 212);
 			IncrementUnlockedSolider();
 		}
-		bool isOk = AreAllSolidersUnlocked(soliderCategory);
-		return isOk;
+		return AreAllSolidersUnlocked(soliderCategory);
 	}
 	
 	public static bool IsQueenUnlocked()

@@ -13,7 +13,7 @@ public class Task : MonoBehaviour {
 	public AudioClip taskClip;
 	public bool hideGameObjectOnCompletion;
 
-	private bool isTriggered;
+	private bool isTrigger;
 
 	private void Start () {
 
@@ -22,11 +22,11 @@ public class Task : MonoBehaviour {
 		}
 
 		if(mainObject.GetComponent<BoxCollider>()){
-			isTriggered = mainObject.GetComponent<BoxCollider>().isTrigger;
+			isTrigger = mainObject.GetComponent<BoxCollider>().isTrigger;
 		}else if(mainObject.GetComponent<SphereCollider>()){
-			isTriggered = mainObject.GetComponent<SphereCollider>().isTrigger;
+			isTrigger = mainObject.GetComponent<SphereCollider>().isTrigger;
 		}else if(mainObject.GetComponent<MeshCollider>()){
-			isTriggered = false;
+			isTrigger = false;
 		}
 
 		if(miniTaskNumber == -1 && Controller.IsTaskCompleted(taskNumber)){
@@ -44,13 +44,13 @@ public class Task : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other){
-		if(isTriggered){
+		if(isTrigger){
 			CheckCompletionTask(other.tag);
 		}
 	}
 
 	void OnCollisionEnter(Collision other){
-		if(!isTriggered){
+		if(!isTrigger){
 			CheckCompletionTask(other.transform.tag);
 		}
 	}
