@@ -56,9 +56,7 @@ public class KTCamera : MonoBehaviour
             return;
         }
 
-        bool toRotate = GetToRotate();
-
-        if (!toRotate)
+        if (!GetToRotate())
         {
             if(state == Constants.CameraState.kCameraBack || state == Constants.CameraState.kCameraTop)
             {
@@ -233,26 +231,26 @@ public class KTCamera : MonoBehaviour
 
     void ChangeCameraAngles()
     {
-        Vector3 targetPo = Vector3.zero;
+        Vector3 destinationPos = Vector3.zero;
         Vector3 targetRot = Vector3.zero;
         if(targetState == Constants.CameraState.kCameraBack)
         {
-            targetPo = targetPos;
+            destinationPos = targetPos;
             targetRot = targetRotation;
         }
         else if(targetState == Constants.CameraState.kCameraTop)
         {
-            targetPo = topTargetPos;
+            destinationPos = topTargetPos;
             targetRot = topTargetRotation;
         }
-        myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, targetPo, Time.deltaTime * 2);
+        myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, destinationPos, Time.deltaTime * 2);
         myTransform.localRotation = Quaternion.Lerp(myTransform.localRotation, Quaternion.Euler(targetRot), Time.deltaTime * 2);
 
-        float distFromTarget = Vector3.Distance(myTransform.localPosition, targetPo);
+        float distFromTarget = Vector3.Distance(myTransform.localPosition, destinationPos);
         if(distFromTarget <= 0.1f)
         {
             state = targetState;
-            myTransform.localPosition = targetPo;
+            myTransform.localPosition = destinationPos;
             myTransform.localEulerAngles = targetRot;
             SetUpDiffs();
             SetMinMaxPositions();

@@ -147,13 +147,6 @@ public class KTPlayer : MonoBehaviour
 		myTransform.localScale = Vector3.one * myScale;
 		Camera.main.GetComponent<CameraLookAt>().SetSpeed(myScale * 4.0f);
 		
-		int plainLevel = level;
-		
-		if(plainLevel > 30)
-		{
-			plainLevel = 30;
-		}
-
 		UpdateDamageValue();
 		
 		if(damageValue > 200)
@@ -771,7 +764,7 @@ public class KTPlayer : MonoBehaviour
 
 	void ReleaseBall()
 	{
-		Fireball fb = Instantiate(fireballPrefab) as Fireball;
+		Fireball fb = Instantiate(fireballPrefab);
 		
 		fb.transform.parent = throwHandTransform;
 		
@@ -912,9 +905,7 @@ public class KTPlayer : MonoBehaviour
 					
 					if(enemy.State != Constants.EnemyState.kEnemyDead)
 					{
-						int valToSend = damageValue;
-						
-						enemy.ApplyDamage(valToSend);
+						enemy.ApplyDamage(damageValue);
 					}
 				}
 			}
@@ -1068,12 +1059,12 @@ public class KTPlayer : MonoBehaviour
 	
 	public Constants.HelpState CallFamilyMembers()
 	{
-		if (this.state == Constants.PlayerState.kPlayerDead)
+		if (state == Constants.PlayerState.kPlayerDead)
 		{
 			return Constants.HelpState.kHelpNoEnemy;
 		}
 		
-		Constants.HelpState state = Constants.HelpState.kHelpNoEnemy;
+		Constants.HelpState helpState = Constants.HelpState.kHelpNoEnemy;
 		
 		Collider[] cols = Physics.OverlapSphere(GetComponent<Collider>().bounds.center, sphereRadius, enemyLayer.value);
 		
@@ -1101,7 +1092,7 @@ public class KTPlayer : MonoBehaviour
 		
 		if(nearestEnemy != null)
 		{
-			state = Constants.HelpState.kHelpOn;
+			helpState = Constants.HelpState.kHelpOn;
 			
 			float[] distArray = new float[soliders.Length];
 			Vector3[] dirArray = new Vector3[soliders.Length];
@@ -1144,22 +1135,22 @@ public class KTPlayer : MonoBehaviour
 			
 			if(isAnyHelping)
 			{
-				state = Constants.HelpState.kHelpOn;
+				helpState = Constants.HelpState.kHelpOn;
 			}
 			else
 			{
 				if(notActiveMateCount == soliders.Length)
 				{
-					state = Constants.HelpState.kHelpNoFamily;
+					helpState = Constants.HelpState.kHelpNoFamily;
 				}
 				else
 				{
-					state = Constants.HelpState.kHelpOn;
+					helpState = Constants.HelpState.kHelpOn;
 				}
 			}
 		}
 		
-		return state;
+		return helpState;
 	}
 	
 	public void StartDoubleRun()
