@@ -405,8 +405,8 @@ public class GameController : MonoBehaviour {
 			uiController.ShowInstructionsText ();
 		}
 
-		int level = Controller.GetMessageNumber ();
-		if (level == 0) {
+		int messageNumber = Controller.GetMessageNumber ();
+		if (messageNumber == 0) {
 			ShowMessage ("Part 1 : Establish your Bee Hive", 3f);
 
 		}
@@ -478,11 +478,7 @@ public class GameController : MonoBehaviour {
 			prevLevel = currLevel;
 			soundManager.PlayLevelUpSound ();
 
-			int levelNumber = 5;
-			
-			string text = "Level Up";
-
-			ShowAchNotification (text, levelNumber);
+			ShowAchNotification ("Level Up", 5);
 		}
 		
 		if (val > 0) {
@@ -540,7 +536,7 @@ public class GameController : MonoBehaviour {
 	{
 		battleWonCount++;
 
-		if (battleWonCount == 3) {
+		if (battleWonCount == Controller.battleEnemyCount) {
 			BattleWon ();
 		}
 	}
@@ -591,7 +587,7 @@ public class GameController : MonoBehaviour {
 			
 		} else {
 			
-			if (Controller.adventureNumber < 12) {
+			if (Controller.adventureNumber < Controller.maxAdventures) {
 				Controller.adventureNumber++;
 			}
 			
@@ -617,11 +613,11 @@ public class GameController : MonoBehaviour {
 
 	public void AskForHelp ()
 	{
-		Constants.HelpState state = player.CallFamilyMembers ();
-		if (player.State != Constants.PlayerState.kPlayerDead && state != Constants.HelpState.kHelpNoEnemy) {
+		Constants.HelpState helpState = player.CallFamilyMembers ();
+		if (player.State != Constants.PlayerState.kPlayerDead && helpState != Constants.HelpState.kHelpNoEnemy) {
 			string text = "You don't have any Soliders yet";
 
-			if (state == Constants.HelpState.kHelpOn) {
+			if (helpState == Constants.HelpState.kHelpOn) {
 				text = "Help is on the Way";
 			}
 

@@ -235,8 +235,7 @@ public class UIController : MonoBehaviour {
 	}
 
     private void UpdatePlayerUI() {
-        string name = Controller.GetUserName();
-        nameField.text = name;
+        nameField.text = Controller.GetUserName();
         levelText.text = Controller.GetLevel().ToString();
         for (int index = 0; index < adventurePointsText.Length; ++index)
         {
@@ -319,15 +318,15 @@ public class UIController : MonoBehaviour {
 			magicUpgradeText.transform.parent.gameObject.SetActive(false);
 		}
 
-		invincibilityButtonText.text = 2000.ToString();
-		fireballButtonText.text = 6000.ToString();
-		healingButtonText.text = 2000.ToString();
-		lighteningButtonText.text = 4000.ToString();
+		invincibilityButtonText.text = Controller.invincibilityPrice.ToString();
+		fireballButtonText.text = Controller.fireballPrice.ToString();
+		healingButtonText.text = Controller.healingPrice.ToString();
+		lighteningButtonText.text = Controller.lighteningBoltPrice.ToString();
 
-		removeAdsBonusPointsText.text = 2000 + " AP";
+		removeAdsBonusPointsText.text = Controller.removeAdsBonusPoints + " AP";
 		freeVideoBonusPointsText.text = Controller.GetRewardVideoValue() + " AP";
-		inApp1PointsText.text = 30000 + " AP";
-		inApp2PointsText.text = 99000 + " AP";
+		inApp1PointsText.text = Controller.inApp1Points + " AP";
+		inApp2PointsText.text = Controller.inApp2Points + " AP";
 
 		int invincibility = Controller.GetInvincibilites ();
 		int healing = Controller.GetHealings ();
@@ -497,9 +496,9 @@ public class UIController : MonoBehaviour {
     public void UpdateGameplayCurrencyText(int collectedCurrency)
     {
         int totalCurrency = Controller.GetTotalCurrency();
-        int newLevelCurrency = Controller.GetLevel() * 1000;
+        int newLevelCurrency = Controller.GetLevel() * Controller.levelIncrementScore;
         currencyText.text = totalCurrency + "/" + newLevelCurrency;
-        levelProgressSlider.minValue = newLevelCurrency - 1000;
+        levelProgressSlider.minValue = newLevelCurrency - Controller.levelIncrementScore;
         levelProgressSlider.maxValue = newLevelCurrency;
         levelProgressSlider.value = totalCurrency;
     }

@@ -293,8 +293,7 @@ public class SoundManager : MonoBehaviour {
 	public void PlayGameWonSound()
 	{
 		winSource = PlayWinTempSource(gameWonClip);
-		float gameWonLength = (float)gameWonClip.length;
-		Invoke("StopWinSound", gameWonLength * 3);
+		Invoke("StopWinSound", gameWonClip.length * 3);
 	}
 
 	void StopWinSound()

@@ -11,7 +11,7 @@ public class SpecialEffectEnemy : MonoBehaviour {
 	{
 		if(targetTransform != null)
 		{
-			Quaternion lookRotation = Quaternion.LookRotation(targetTransform.transform.position - myTransform.position);
+			Quaternion lookRotation = Quaternion.LookRotation(targetTransform.position - myTransform.position);
 			lookRotation.eulerAngles = new Vector3(myTransform.eulerAngles.x, lookRotation.eulerAngles.y, myTransform.eulerAngles.z);
 			myTransform.rotation = Quaternion.Slerp(myTransform.rotation, lookRotation, Time.deltaTime * 25);
 		}
@@ -31,7 +31,7 @@ public class SpecialEffectEnemy : MonoBehaviour {
 
 	void ReleaseEffect()
 	{
-		GameObject effect = (GameObject)Instantiate(specialEffect);
+		GameObject effect = Instantiate(specialEffect);
 		effect.transform.localScale = Vector3.one;
 		effect.transform.position = specialEffectOriginator.position;
 		effect.transform.LookAt(targetTransform);

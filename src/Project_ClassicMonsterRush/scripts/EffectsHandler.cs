@@ -84,7 +84,7 @@ public class EffectsHandler : MonoBehaviour
 	{
 		for (int i = 0; i < rainEffects.Length; i++)
 		{
-			rainEffects[i].gameObject.SetActive(false);
+			rainEffects[i].SetActive(false);
 		}
 		CancelInvoke("AddLightening");
 	}
@@ -112,7 +112,7 @@ public class EffectsHandler : MonoBehaviour
 	 public void ShowThunderEffect()
 	{
 		Propeller obj = Instantiate(electricityPropellerPrefab , GameController.SharedController().player.faceTransform.position
-		, Quaternion.identity) as Propeller;
+		, Quaternion.identity);
 		obj.Init(GameController.SharedController().player.transform);
 	}
 

@@ -46,14 +46,14 @@ public class DependentUnlocker : MonoBehaviour
 
 				//i know it s O(n * n * n) but its garbage data where the size of each array is <= 10.
 				
-				for (int bossData = 0; bossData < currentObject.superBossData.Length; bossData++)
+				for (int bossIndex = 0; bossIndex < currentObject.superBossData.Length; bossIndex++)
 				{
 					bool shouldShow = true;
-					if (Controller.IsSuperBossKilled(currentObject.superBossData[bossData].dependentType))
+					if (Controller.IsSuperBossKilled(currentObject.superBossData[bossIndex].dependentType))
 					{
 						shouldShow = false;
 					}
-					EnableItems(currentObject.superBossData[bossData].mainGroup, currentObject.superBossData[bossData].mapItem, shouldShow);
+					EnableItems(currentObject.superBossData[bossIndex].mainGroup, currentObject.superBossData[bossIndex].mapItem, shouldShow);
 				}
 
 			}
@@ -62,9 +62,9 @@ public class DependentUnlocker : MonoBehaviour
 				//I am not defeated
 				shouldShowMyGroup = true;
 
-				for (int bossData = 0; bossData < currentObject.superBossData.Length; bossData++)
+				for (int bossIndex = 0; bossIndex < currentObject.superBossData.Length; bossIndex++)
 				{
-					EnableItems(currentObject.superBossData[bossData].mainGroup, currentObject.superBossData[bossData].mapItem, false);
+					EnableItems(currentObject.superBossData[bossIndex].mainGroup, currentObject.superBossData[bossIndex].mapItem, false);
 				}
 			}
 
@@ -126,9 +126,9 @@ public class DependentUnlocker : MonoBehaviour
 			DependentEnemyClanObject currentObject = dependentEnemyClanItems[i];
 			if (currentObject.myClanNumber == clanNumber)
 			{
-				for (int bossData = 0; bossData < currentObject.superBossData.Length; bossData++)
+				for (int bossIndex = 0; bossIndex < currentObject.superBossData.Length; bossIndex++)
 				{
-					StartCoroutine(ScheduleUnlocking(currentObject.superBossData[bossData].mainGroup, currentObject.superBossData[bossData].mapItem));
+					StartCoroutine(ScheduleUnlocking(currentObject.superBossData[bossIndex].mainGroup, currentObject.superBossData[bossIndex].mapItem));
 				}
 				break;
 			}

@@ -52,7 +52,7 @@ namespace IXTADOR
 				myScale = 1.3f;
 			}
 			myTransform.localScale = Vector3.one * myScale;
-			damageValue = 70 + (int)(7 * level);
+			damageValue = 70 + 7 * level;
 			if(damageValue > 200)
 			{
 				damageValue = 200;
@@ -385,8 +385,7 @@ namespace IXTADOR
 						Enemy enemy = colliders[i].gameObject.GetComponent<Enemy>();
 						if(enemy.State != Constants.EnemyState.kEnemyDead)
 						{
-							int hitDamage = damageValue;
-							enemy.ApplyDamage(hitDamage);
+							enemy.ApplyDamage(damageValue);
 							hitSomething = true;
 						}
 					}
