@@ -123,8 +123,6 @@ public static class GamePlayScene
 		return B.Add<Animator>(go, a => a.SetParameters(triggers));
 	}
 
-	static Text Text(string name, Transform parent, string value = "") { return B.Text(name, parent, value); }
-
 	static KTSlider Bar(string name, Transform parent)
 	{
 		var t = Rect(name, parent);
@@ -313,7 +311,7 @@ public static class GamePlayScene
 		gameUI.SetActive(false); // the game opens on its menu
 		Messages(main.transform);
 		GameOver(main.transform);
-		ui.popup = B.Child<Popup>("Popup", main.transform, p => p.messageLabel = Text("PopupMessage", p.transform));
+		ui.popup = B.Child<Popup>("Popup", main.transform, p => p.messageLabel = B.Text("PopupMessage", p.transform));
 		Btn("OkButtonClicked", ui.popup.transform, ui.popup.OkButtonClicked);
 		ui.popup.gameObject.SetActive(false);
 
@@ -347,8 +345,8 @@ public static class GamePlayScene
 
 	static void Hud(Transform hud)
 	{
-		ui.levelTextGameplay = Text("Level", hud);
-		ui.currencyText = Text("LevelPoints", hud);
+		ui.levelTextGameplay = B.Text("Level", hud);
+		ui.currencyText = B.Text("LevelPoints", hud);
 		ui.levelProgressSlider = B.Slider("LevelProgress", hud);
 		ui.healthSlider = Bar("Health", hud);
 		ui.waterSlider = Bar("Water", hud);
@@ -386,10 +384,10 @@ public static class GamePlayScene
 		var player = Obj("PlayerPage", menu).transform;
 		ui.nameField = B.Input("NameField", player);
 		ui.nameField.onEndEdit.AddListener(ui.OnEndEditName);
-		ui.levelText = Text("PlayerLevel", player);
-		ui.workersCountText = Text("Workers", player);
-		ui.solidersCountText = Text("Soldiers", player);
-		ui.booksText = Text("Books", player);
+		ui.levelText = B.Text("PlayerLevel", player);
+		ui.workersCountText = B.Text("Workers", player);
+		ui.solidersCountText = B.Text("Soldiers", player);
+		ui.booksText = B.Text("Books", player);
 		ui.meResetBossesButton = Btn("MeResetBosses", player);
 		ui.meResetBossesButton.onClick.AddListener(() => clicks.ResetBosses(ui.meResetBossesButton.gameObject));
 		Btn("EditPressed", player, clicks.EditPressed);
@@ -410,9 +408,9 @@ public static class GamePlayScene
 		ui.attackSlider = B.Slider("AttackBar", shop, 0, 10);
 		ui.magicSlider = B.Slider("MagicBar", shop, 0, 10);
 		// each price sits inside its upgrade button, which UIController hides at 10 points
-		ui.strengthUpgradeText = Text("StrengthPrice", Btn("UpgradeStrength", shop, clicks.UpgradeStrength).transform);
-		ui.attackUpgradeText = Text("AttackPrice", Btn("UpgradeAttack", shop, clicks.UpgradeAttack).transform);
-		ui.magicUpgradeText = Text("MagicPrice", Btn("UpgradeMagic", shop, clicks.UpgradeMagic).transform);
+		ui.strengthUpgradeText = B.Text("StrengthPrice", Btn("UpgradeStrength", shop, clicks.UpgradeStrength).transform);
+		ui.attackUpgradeText = B.Text("AttackPrice", Btn("UpgradeAttack", shop, clicks.UpgradeAttack).transform);
+		ui.magicUpgradeText = B.Text("MagicPrice", Btn("UpgradeMagic", shop, clicks.UpgradeMagic).transform);
 		ui.menuInvincibilityButton = PowerUp("Invincibility", shop, clicks.InvincibilityMenuPressed, out ui.invincibilityButtonText, out ui.currentInvincibilitiesText);
 		ui.menuHealButton = PowerUp("Healing", shop, clicks.HealingMenuPressed, out ui.healingButtonText, out ui.currentHealingsText);
 		ui.menuFireballButton = PowerUp("Fireball", shop, clicks.FireballMenuPressed, out ui.fireballButtonText, out ui.currentFireballsText);
@@ -421,10 +419,10 @@ public static class GamePlayScene
 		var settings = Obj("SettingsPage", menu).transform;
 		ui.musicSlider = B.Slider("MusicSlider", settings);
 		ui.musicSlider.onValueChanged.AddListener(v => clicks.MusicValueChanged());
-		ui.musicText = Text("MusicValue", settings);
+		ui.musicText = B.Text("MusicValue", settings);
 		ui.sfxSlider = B.Slider("SFXSlider", settings);
 		ui.sfxSlider.onValueChanged.AddListener(v => clicks.SFXValueChanged());
-		ui.sfxText = Text("SFXValue", settings);
+		ui.sfxText = B.Text("SFXValue", settings);
 		Btn("PersistSoundValues", settings, clicks.PersistSoundValues);
 		ui.qualityButton = B.Child<QualityButton>("Quality", settings, q =>
 		{
@@ -438,28 +436,28 @@ public static class GamePlayScene
 
 		var points = Obj("AdventurePointsPage", menu).transform;
 		ui.freeItems = Obj("FreeItems", points);
-		ui.freeVideoBonusPointsText = Text("FreeVideoPoints", ui.freeItems.transform);
+		ui.freeVideoBonusPointsText = B.Text("FreeVideoPoints", ui.freeItems.transform);
 		Btn("ShowRewardedVideo", ui.freeItems.transform, clicks.ShowRewardedVideo);
 		ui.paidItems = Obj("PaidItems", points);
-		ui.inApp1PointsText = Text("InApp1Points", ui.paidItems.transform);
+		ui.inApp1PointsText = B.Text("InApp1Points", ui.paidItems.transform);
 		Btn("PurchaseInApp1", ui.paidItems.transform, clicks.PurchaseInApp1);
-		ui.inApp2PointsText = Text("InApp2Points", ui.paidItems.transform);
+		ui.inApp2PointsText = B.Text("InApp2Points", ui.paidItems.transform);
 		Btn("PurchaseInApp2", ui.paidItems.transform, clicks.PurchaseInApp2);
 		ui.removeAdsButton = Btn("RemoveAdsPressed", points, clicks.RemoveAdsPressed).gameObject;
-		ui.removeAdsBonusPointsText = Text("RemoveAdsPoints", ui.removeAdsButton.transform);
+		ui.removeAdsBonusPointsText = B.Text("RemoveAdsPoints", ui.removeAdsButton.transform);
 		ui.restorePurchasesButton = Btn("RestorePurchasesPressed", points, clicks.RestorePurchasesPressed).gameObject;
 		Btn("SharePressed", points, clicks.SharePressed);
 		Btn("GoToRate", points, clicks.GoToRate);
 		Btn("LikeUsPressed", points, clicks.LikeUsPressed);
 		Btn("ShowMoreGames", points, clicks.ShowMoreGames);
 
-		ui.adventurePointsText = new[] { Text("PlayerAP", player), Text("ShopAP", shop), Text("PointsAP", points) };
+		ui.adventurePointsText = new[] { B.Text("PlayerAP", player), B.Text("ShopAP", shop), B.Text("PointsAP", points) };
 	}
 
 	static Avatar Avatar(string name, Transform parent)
 	{
 		var go = Obj(name, parent);
-		return B.Add<Avatar>(go, a => { a.iconImage = B.Image("Icon", go.transform); a.nameText = Text(name + "Name", go.transform); });
+		return B.Add<Avatar>(go, a => { a.iconImage = B.Image("Icon", go.transform); a.nameText = B.Text(name + "Name", go.transform); });
 	}
 
 	// A shop item: its button (greyed until its book is found), price, and the stock badge the UI hides at 0.
@@ -468,8 +466,8 @@ public static class GamePlayScene
 		var item = Obj(name + "Item", shop).transform;
 		var button = Btn(name + "MenuPressed", item, buy);
 		var icon = B.Add<Image>(button.gameObject);
-		price = Text(name + "Price", item);
-		stock = Text(name + "Stock", Obj(name + "StockBadge", item).transform);
+		price = B.Text(name + "Price", item);
+		stock = B.Text(name + "Stock", Obj(name + "StockBadge", item).transform);
 		var text = price;
 		return B.Add<EnableDisableButton>(item.gameObject, e =>
 		{
@@ -480,10 +478,10 @@ public static class GamePlayScene
 	static void Messages(Transform parent)
 	{
 		var box = Obj("Messages", parent).transform;
-		ui.msgText = Text("Message", box);
-		ui.helpText = Text("Help", box);
-		ui.adShowText = Text("AdCountdown", box);
-		ui.instructionsText = Text("Instructions", box);
+		ui.msgText = B.Text("Message", box);
+		ui.helpText = B.Text("Help", box);
+		ui.adShowText = B.Text("AdCountdown", box);
+		ui.instructionsText = B.Text("Instructions", box);
 		foreach (var t in new[] { ui.msgText, ui.helpText, ui.adShowText, ui.instructionsText }) t.gameObject.SetActive(false);
 	}
 
@@ -493,7 +491,7 @@ public static class GamePlayScene
 		var t = over.transform;
 		ui.gameOverItems = over;
 		game.gameOverUITransform = t;
-		ui.gameOverMessageText = Text("GameOverMessage", t, "Game Over");
+		ui.gameOverMessageText = B.Text("GameOverMessage", t, "Game Over");
 		game.restartButtonRectTransform = RectButton("RestartClicked", t, clicks.RestartClicked);
 		game.moreGamesButtonRectTransform = RectButton("ShowMoreGames", t, clicks.ShowMoreGames);
 		game.removeAdsButtonRectTransform = RectButton("GameOverRemoveAds", t, clicks.RemoveAdsPressed);

@@ -24,7 +24,7 @@ public class bl_MiniMapItem : MonoBehaviour
 
 	void Start()
 	{
-		icon = GraphicPrefab != null ? (GameObject)Instantiate(GraphicPrefab) : new GameObject();
+		icon = GraphicPrefab != null ? Instantiate(GraphicPrefab) : new GameObject();
 		icon.name = "MiniMapIcon " + gameObject.name;
 		Image image = icon.GetComponent<Image>();
 		if (image != null) image.sprite = Icon;

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public string name { get; set; }
 		public AnimationClip clip { get; internal set; }
 		public float speed { get; set; } = 1f;
-		public float length { get { return clip.length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -51,7 +50,6 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string animation) { Play(animation); }
-		public void Stop() { m_Playing = null; }
 
 		public IEnumerator GetEnumerator() { return m_States.GetEnumerator(); }
 	}

@@ -19,9 +19,9 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			m_Name = name;
-			var tt = typeof(Transform);
-			foreach (var t in components) if (typeof(Transform).IsAssignableFrom(t)) tt = t;
-			m_Transform = tt == typeof(Transform) ? new Transform() : (Transform)Activator.CreateInstance(tt);
+			var transformType = typeof(Transform);
+			foreach (var t in components) if (typeof(Transform).IsAssignableFrom(t)) transformType = t;
+			m_Transform = transformType == typeof(Transform) ? new Transform() : (Transform)Activator.CreateInstance(transformType);
 			s_All.Add(this);
 			m_Transform.m_GameObject = this;
 			m_Components.Add(m_Transform);

@@ -22,7 +22,6 @@ namespace UnityEngine
 		static readonly Touch[] s_Touches = new Touch[0];
 
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetMouseButton(int button) { return s_Held[button]; }
 		public static int touchCount { get { return s_Touches.Length; } }
 		public static Touch GetTouch(int index) { return s_Touches[index]; }

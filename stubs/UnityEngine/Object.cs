@@ -90,8 +90,8 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map, List<GameObject> copies)
 		{
-			var tt = src.transform.GetType();
-			var dst = tt == typeof(Transform) ? new GameObject(src.m_Name) : new GameObject(src.m_Name, tt);
+			var transformType = src.transform.GetType();
+			var dst = transformType == typeof(Transform) ? new GameObject(src.m_Name) : new GameObject(src.m_Name, transformType);
 			dst.m_Tag = src.m_Tag;
 			dst.layer = src.layer;
 			dst.m_ActiveSelf = src.m_ActiveSelf;

@@ -64,7 +64,6 @@ namespace UnityEngine
 			}
 		}
 		public Bounds bounds { get { return WorldBounds(); } }
-		internal bool Live { get { return !m_Destroyed && enabled && m_GameObject.activeInHierarchy; } }
 
 		internal virtual Bounds WorldBounds() { return BoxBounds(Vector3.zero, Vector3.one); }
 		internal Bounds BoxBounds(Vector3 center, Vector3 size)

@@ -82,19 +82,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string part in path.Split('/')) {
-				Transform found = null;
-				foreach (Transform c in t.m_Children)
-					if (c.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
-			}
-			return t;
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			for (int i = 0; i < m_Children.Count; i++) yield return m_Children[i];

@@ -91,8 +91,7 @@ public class KTSlider : MonoBehaviour
 
 	public void IncrementCurrentHealth(float healVal)
 	{
-		float val = slider.value * healVal;
-		IncrementSliderValue(val);
+		IncrementSliderValue(slider.value * healVal);
 	}
 
 	public void Refill()
