@@ -7,7 +7,7 @@ using Boss = Constants.EnemyBossType;
 using Random = UnityEngine.Random;
 using EnemyState = Constants.EnemyState;
 
-// The jobs of the gameplay scene from its opening to the end of the game (G1-G9).
+// The jobs of the gameplay scene from its opening to the end of the game.
 public class GameplayJobsTests : GameTest
 {
 	// A first launch played from the in-game menu's Resume; enemies are placed at random around the bee, the same each run.
@@ -49,7 +49,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G1_TheGameOpensOnThePlayersPageAndPausesWhileItShows()
+	public void TheGameOpensOnThePlayersPageAndPausesWhileItShows()
 	{
 		NewLaunch();
 		Controller.Init();
@@ -81,7 +81,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G2_ResumeStartsPlayWithTheControlsAndInstructionsAndPauseOrMenuStopIt()
+	public void ResumeStartsPlayWithTheControlsAndInstructionsAndPauseOrMenuStopIt()
 	{
 		NewLaunch();
 		Load("GamePlayScene");
@@ -107,7 +107,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G3_AfterTheCameraIntroTheJoystickWalksRunsAndTurnsTheBeeThatFliesHighAndLands()
+	public void AfterTheCameraIntroTheJoystickWalksRunsAndTurnsTheBeeThatFliesHighAndLands()
 	{
 		var game = Play();
 		var bee = game.player;
@@ -155,7 +155,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G3_TheCameraSwitchesBetweenBackAndTopViewsAndADragTurnsItUntilItReturns()
+	public void TheCameraSwitchesBetweenBackAndTopViewsAndADragTurnsItUntilItReturns()
 	{
 		Play();
 		var camera = Camera.main.GetComponent<KTCamera>();
@@ -182,7 +182,7 @@ public class GameplayJobsTests : GameTest
 	static Enemy[] Placed(GameController game) { return game.enemyGenerator.enemyPool.GetComponentsInChildren<Enemy>(); }
 
 	[Fact]
-	public void G4_EnemiesComeAfterTheIntroWanderChaseAndBiteTheBeeUntilItDies()
+	public void EnemiesComeAfterTheIntroWanderChaseAndBiteTheBeeUntilItDies()
 	{
 		var game = Play();
 		var ui = game.uiController;
@@ -214,7 +214,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G4_AFarEnemyIsRemovedAndPlacedAgainLater()
+	public void AFarEnemyIsRemovedAndPlacedAgainLater()
 	{
 		var game = Play();
 		var bee = game.player.transform;
@@ -234,7 +234,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G4_TheOnlyEnemyOfTheOnlyKindIsPlacedToo()
+	public void TheOnlyEnemyOfTheOnlyKindIsPlacedToo()
 	{
 		var game = Play();
 		var generator = game.enemyGenerator;
@@ -244,7 +244,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G5_AttacksTakeTheAttackValueColourTheBarAndAKillGivesAPRefillsHealthAndLevelsUp()
+	public void AttacksTakeTheAttackValueColourTheBarAndAKillGivesAPRefillsHealthAndLevelsUp()
 	{
 		Controller.UpdateCurrency(900);
 		var game = Play();
@@ -274,7 +274,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G6_NearAMushroomTheBeeCanEatItWhichRefillsHungerAndMovesTheTutorialOn()
+	public void NearAMushroomTheBeeCanEatItWhichRefillsHungerAndMovesTheTutorialOn()
 	{
 		var game = Play();
 		var ui = game.uiController;
@@ -295,7 +295,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G6_AMushroomDroppedAtTheHiveBeforeTheQueenComesJustLiesThereButByHerItFeedsHer()
+	public void AMushroomDroppedAtTheHiveBeforeTheQueenComesJustLiesThereButByHerItFeedsHer()
 	{
 		var bee = Play().player;
 		var mushroom = Named<Food>("Mushroom4").transform;
@@ -330,7 +330,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G6_HungerFallingLowWarnsAndHoldingDrinkRefillsIt()
+	public void HungerFallingLowWarnsAndHoldingDrinkRefillsIt()
 	{
 		var game = Play();
 		var ui = game.uiController;
@@ -350,7 +350,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G7_AWorkerFoundByTouchFollowsTheBeeAndACompleteGroupGoesHomeAlongItsPath()
+	public void AWorkerFoundByTouchFollowsTheBeeAndACompleteGroupGoesHomeAlongItsPath()
 	{
 		Stage(KTMessageType.kWorkers1);
 		Controller.UnlockWorker(1, 1);
@@ -374,7 +374,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G7_TheLastWorkerBringsTheQueenWhoGoesHomeWhenTheBeeMeetsHerAndGetsHungry()
+	public void TheLastWorkerBringsTheQueenWhoGoesHomeWhenTheBeeMeetsHerAndGetsHungry()
 	{
 		Stage(KTMessageType.kWorkers2);
 		for (int n = 1; n <= 3; n++) Controller.UnlockWorker(n, 1);
@@ -399,7 +399,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G7_AFoundAttackBeeFollowsOrStaysAsOrderedAndOnACallRunsToTheNearestEnemyAndAttacksIt()
+	public void AFoundAttackBeeFollowsOrStaysAsOrderedAndOnACallRunsToTheNearestEnemyAndAttacksIt()
 	{
 		Stage(KTMessageType.kSoliders1);
 		var game = Play();
@@ -431,7 +431,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G8_TasksAndMiniTasksRewardTheBeeAndTheLogsBuildItsHomeBase()
+	public void TasksAndMiniTasksRewardTheBeeAndTheLogsBuildItsHomeBase()
 	{
 		var game = Play();
 		var bee = game.player;
@@ -458,7 +458,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G8_ABookEnablesItsPowerInTheShopTheCatTipsTheCaveFogsAndTheTrunkSounds()
+	public void ABookEnablesItsPowerInTheShopTheCatTipsTheCaveFogsAndTheTrunkSounds()
 	{
 		var game = Play();
 		var bee = game.player;
@@ -501,7 +501,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G9_KillingTheAntBringsTheSpiderAndTheSpiderTheFirstBoss()
+	public void KillingTheAntBringsTheSpiderAndTheSpiderTheFirstBoss()
 	{
 		Stage(KTMessageType.kEnemyAnt);
 		var game = Play();
@@ -525,7 +525,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G9_ABossIsFollowedByItsInvasionThenTheNextBossAndUnlocksItsClansOutpostLater()
+	public void ABossIsFollowedByItsInvasionThenTheNextBossAndUnlocksItsClansOutpostLater()
 	{
 		Stage(KTMessageType.kBosses);
 		Controller.SetUnlockBoss(Boss.kBossSpider);
@@ -549,7 +549,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G9_TheClansEndInTheSuperBossesTheLastOneWinsTheGameAndResetBossesStartsThemAgain()
+	public void TheClansEndInTheSuperBossesTheLastOneWinsTheGameAndResetBossesStartsThemAgain()
 	{
 		var bosses = new[] { Boss.kBossSpider, Boss.kBossLadyBug, Boss.kBossMantis, Boss.kBossRhinoBeetle, Boss.kBossScorpion, Boss.kBossAnt };
 		foreach (var b in bosses) Controller.KillBoss(b);
@@ -588,7 +588,7 @@ public class GameplayJobsTests : GameTest
 	}
 
 	[Fact]
-	public void G9_LairsOutpostsCampsAndSuperLairsShowAsTheSavedProgressUnlocksThem()
+	public void LairsOutpostsCampsAndSuperLairsShowAsTheSavedProgressUnlocksThem()
 	{
 		Controller.KillBoss(Boss.kBossSpider); // its outpost belongs to clan 1, still standing
 		Controller.KillBoss(Boss.kBossLadyBug); // its outpost belongs to clan 2, defeated

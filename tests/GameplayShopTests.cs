@@ -7,7 +7,7 @@ using Xunit;
 using BookType = Constants.BookType;
 using EnemyState = Constants.EnemyState;
 
-// The gameplay scene's shop, power-ups, settings, edit screen, game over, ads, effects, Escape and the phone-only jobs (G10-G18).
+// The gameplay scene's shop, power-ups, settings, edit screen, game over, ads, effects, Escape and the phone-only links and store.
 public class GameplayShopTests : GameTest
 {
 	static AudioSource Source(string clip)
@@ -18,7 +18,7 @@ public class GameplayShopTests : GameTest
 	static float Health(UIController ui) { return ui.healthSlider.GetComponent<Slider>().value; }
 
 	[Fact]
-	public void G10_TheShopSpendsAPOrShowsThePopupAndGreysItemsUntilTheirBookIsFound()
+	public void TheShopSpendsAPOrShowsThePopupAndGreysItemsUntilTheirBookIsFound()
 	{
 		NewLaunch();
 		Load("GamePlayScene");
@@ -52,9 +52,9 @@ public class GameplayShopTests : GameTest
 		Assert.False(Shown("UpgradeStrength")); // the button went with its price
 	}
 
-	// G16's heart, floor and thunder effects are the power-ups' own: they show and go here.
+	// The heart, floor and thunder effects are the power-ups' own: they show and go here.
 	[Fact]
-	public void G11_EachPowerUpTakesOneFromTheStockActsAndShowsItsEffect()
+	public void EachPowerUpTakesOneFromTheStockActsAndShowsItsEffect()
 	{
 		NewLaunch();
 		Controller.UpdateInvincibilites(1);
@@ -94,7 +94,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G12_SoundSlidersShowTheirPercentMusicSetsTheBackgroundAndPersistingAppliesBoth()
+	public void SoundSlidersShowTheirPercentMusicSetsTheBackgroundAndPersistingAppliesBoth()
 	{
 		NewLaunch();
 		Load("GamePlayScene");
@@ -113,7 +113,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G12_QualityTogglesSetTheShadows()
+	public void QualityTogglesSetTheShadows()
 	{
 		Load("GamePlayScene");
 		int w = Screen.width, h = Screen.height;
@@ -131,7 +131,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G13_TheChosenMaterialAndTheTypedNameAreShownAndKept()
+	public void TheChosenMaterialAndTheTypedNameAreShownAndKept()
 	{
 		Load("GamePlayScene");
 		var game = GameController.SharedController();
@@ -155,7 +155,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G14_GameOverShowsItsItemsRestartReloadsHomeAndUpgradesGoToTheMenu()
+	public void GameOverShowsItsItemsRestartReloadsHomeAndUpgradesGoToTheMenu()
 	{
 		var game = StartPlaying();
 		game.ApplyPlayerDamage(1000);
@@ -186,7 +186,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G15_TheFreeVideoAddsAPWithAPopupOrSaysNoneIsAvailableAndMoreGamesShowsAnAd()
+	public void TheFreeVideoAddsAPWithAPopupOrSaysNoneIsAvailableAndMoreGamesShowsAnAd()
 	{
 		Load("GamePlayScene");
 		var ui = GameController.SharedController().uiController;
@@ -206,7 +206,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G15_TheAdsCountdownEndsInAnInterstitial()
+	public void TheAdsCountdownEndsInAnInterstitial()
 	{
 		var game = StartPlaying();
 		var text = game.uiController.adShowText;
@@ -222,7 +222,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G16_RainComesOnATimerWithLightningAndGoes()
+	public void RainComesOnATimerWithLightningAndGoes()
 	{
 		var game = StartPlaying();
 		var rain = game.effectsHandler.rainEffects;
@@ -240,7 +240,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G16_ASpecialEnemyShootsAtTheBeeAndNestsProvokeTheirEnemies()
+	public void ASpecialEnemyShootsAtTheBeeAndNestsProvokeTheirEnemies()
 	{
 		NewLaunch();
 		var game = StartPlaying();
@@ -264,7 +264,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G17_EscapeQuits()
+	public void EscapeQuits()
 	{
 		Load("GamePlayScene");
 		Assert.False(EngineHost.QuitRequested);
@@ -274,7 +274,7 @@ public class GameplayShopTests : GameTest
 	}
 
 	[Fact]
-	public void G18_OnThisPlatformOnlyTheLinksRunAndTheStorePaysOnlyWhenItReportsAPurchase()
+	public void OnThisPlatformOnlyTheLinksRunAndTheStorePaysOnlyWhenItReportsAPurchase()
 	{
 		Load("GamePlayScene");
 		EngineHost.Run(1);

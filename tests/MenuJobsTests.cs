@@ -8,7 +8,7 @@ using Xunit;
 using Boss = Constants.EnemyBossType;
 using PlayerState = Constants.PlayerState;
 
-// The jobs of the Splash and menu scenes (S1, M1-M8), progress kept between launches (P1) and IXTADOR.Player (X1).
+// The jobs of the Splash and menu scenes, progress kept between launches and IXTADOR.Player.
 public class MenuJobsTests : GameTest
 {
 	static Menu OpenMenu()
@@ -35,7 +35,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void S1_SplashWaitsASecondThenLoadsTheGame()
+	public void SplashWaitsASecondThenLoadsTheGame()
 	{
 		Load("Splash");
 		EngineHost.Run(0.9f);
@@ -45,7 +45,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M1_TheFirstOpeningShowsTheFirstRunValues()
+	public void TheFirstOpeningShowsTheFirstRunValues()
 	{
 		var menu = OpenMenu();
 		Assert.Equal(250, Controller.GetStrength());
@@ -58,7 +58,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M2_UpgradesSpendAPDoubleThePriceGrowTheBarAndHideThePriceAtTen()
+	public void UpgradesSpendAPDoubleThePriceGrowTheBarAndHideThePriceAtTen()
 	{
 		var menu = OpenMenu();
 		var click = Find<MenuClickHandler>();
@@ -87,7 +87,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M3_EachPanelSlidesInAndBackOutButNothingMovesWhileThePopupShows()
+	public void EachPanelSlidesInAndBackOutButNothingMovesWhileThePopupShows()
 	{
 		var menu = OpenMenu();
 		var click = Find<MenuClickHandler>();
@@ -145,7 +145,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M4_QualityScalesTheScreenSetsTheTogglesAndIsKept()
+	public void QualityScalesTheScreenSetsTheTogglesAndIsKept()
 	{
 		OpenMenu();
 		int w = Screen.width, h = Screen.height;
@@ -173,7 +173,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M5_TheFreeVideoAdds800APAndTheFiguresUpdate()
+	public void TheFreeVideoAdds800APAndTheFiguresUpdate()
 	{
 		var menu = OpenMenu();
 		Controller.UpdateCurrency(50);
@@ -185,7 +185,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M6_StartSlidesTheLoadingPanelInThenLoadsTheGame()
+	public void StartSlidesTheLoadingPanelInThenLoadsTheGame()
 	{
 		var menu = OpenMenu();
 		var loading = menu.loadingMenuTransform;
@@ -198,7 +198,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M6_ComingFromGameOversUpgradesTheUpgradesPanelShowsAtOnce()
+	public void ComingFromGameOversUpgradesTheUpgradesPanelShowsAtOnce()
 	{
 		NewLaunch();
 		Controller.shouldSwitchToUpgrades = true; // GameController.UpgradesPressed, before it loads the menu
@@ -210,7 +210,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M7_MoreGamesShowsTheAdsRateOpensTheURLAndEscapeQuits()
+	public void MoreGamesShowsTheAdsRateOpensTheURLAndEscapeQuits()
 	{
 		OpenMenu();
 		var click = Find<MenuClickHandler>();
@@ -225,7 +225,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void M8_TheLiveSceneTakesTurnsChasesCyclesTheAvatarAndTheLevelButtonShowsNumberAndLock()
+	public void TheLiveSceneTakesTurnsChasesCyclesTheAvatarAndTheLevelButtonShowsNumberAndLock()
 	{
 		OpenMenu();
 		var combos = Find<LiveSceneHandler>().liveCombinations;
@@ -262,7 +262,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void P1_ProgressIsKeptBetweenLaunches()
+	public void ProgressIsKeptBetweenLaunches()
 	{
 		OpenMenu();
 		Controller.UpdateCurrency(1000);
@@ -293,7 +293,7 @@ public class MenuJobsTests : GameTest
 	}
 
 	[Fact]
-	public void X1_TheLegacyPlayerMovesAttacksAnEnemyInReachTakesDamageAndDies()
+	public void TheLegacyPlayerMovesAttacksAnEnemyInReachTakesDamageAndDies()
 	{
 		NewLaunch();
 		Load("GamePlayScene");
