@@ -28,7 +28,7 @@ public class EnemyGenerator : MonoBehaviour {
 		for(int k=0;k<enemiesData.Length;k++){
 			EnemyData tempData = enemiesData[k];
 			for(int i=0;i<tempData.maxCount;i++){
-				Enemy newEnemy = (Enemy)Instantiate(tempData.prefab);
+				Enemy newEnemy = Instantiate(tempData.prefab);
 				newEnemy.Reset();
 				newEnemy.EnableComponents(false,false);
 				newEnemy.gameObject.SetActive(false);
@@ -147,14 +147,14 @@ public class EnemyGenerator : MonoBehaviour {
 			
 			if(countToAdd > 3){
 				dirArr[3] = Vector3.right;
-				Vector2 xAndYValues = GetXAndZRandomAddValues(areInitialOnes);
-				xAndZArr[3] = new Vector2(xAndYValues.x, -xAndYValues.y);
+				Vector2 xAndZValues = GetXAndZRandomAddValues(areInitialOnes);
+				xAndZArr[3] = new Vector2(xAndZValues.x, -xAndZValues.y);
 			}
 			
 			if(countToAdd > 4 ){
 				dirArr[4] = Vector3.left;
-				Vector2 xAndYValues = GetXAndZRandomAddValues(areInitialOnes);
-				xAndZArr[4] = new Vector2(-xAndYValues.x, -xAndYValues.y);
+				Vector2 xAndZValues = GetXAndZRandomAddValues(areInitialOnes);
+				xAndZArr[4] = new Vector2(-xAndZValues.x, -xAndZValues.y);
 			}
 			
 			
@@ -248,11 +248,9 @@ public class EnemyGenerator : MonoBehaviour {
 		int prefabCount = 0;
 		Enemy lastEntry = enemiesData[enemiesData.Length - 1].prefab;
 		
-		int totalNumber = 3;
+		bool addFourthEnemy = false;
 		
-		bool domuCross = false;
-		
-		Vector3 fourthrDir = Vector3.zero;
+		Vector3 secondDir = Vector3.zero;
 		Vector3 thirdDir = Vector3.zero;
 		Vector3 firstDir = Vector3.zero;
 		
@@ -262,7 +260,7 @@ public class EnemyGenerator : MonoBehaviour {
 		float zxFactor = 0.04f;
 		
 		if(randomDir < 5){
-			fourthrDir = new Vector3(-zxFactor, 0, -1);
+			secondDir = new Vector3(-zxFactor, 0, -1);
 			
 			thirdDir = new Vector3(0, 0, -1);//back
 			
@@ -270,7 +268,7 @@ public class EnemyGenerator : MonoBehaviour {
 			
 			lastDir = new Vector3(zxFactor * 1.5f, 0, -1);
 		}else if(randomDir < 10){
-			fourthrDir = new Vector3(-1, 0, -zxFactor);
+			secondDir = new Vector3(-1, 0, -zxFactor);
 			
 			thirdDir = new Vector3(-1, 0, 0);// left
 			
@@ -278,7 +276,7 @@ public class EnemyGenerator : MonoBehaviour {
 			
 			lastDir = new Vector3(-1, 0, zxFactor * 1.5f);
 		}else if(randomDir < 15){
-			fourthrDir = new Vector3(1, 0, -zxFactor);
+			secondDir = new Vector3(1, 0, -zxFactor);
 			
 			thirdDir = new Vector3(1, 0, 0);// right
 			
@@ -299,8 +297,8 @@ public class EnemyGenerator : MonoBehaviour {
 		Vector3 thirdPos = GameController.SharedController().player.transform.TransformPoint
 					(thirdDir * addFactor);
 					
-		Vector3 thirdxPos = GameController.SharedController().player.transform.TransformPoint
-					(fourthrDir * addFactor);
+		Vector3 secondPos = GameController.SharedController().player.transform.TransformPoint
+					(secondDir * addFactor);
 					
 		Vector3 fourthPos = GameController.SharedController().player.transform.TransformPoint
 					(lastDir * addFactor);
@@ -312,8 +310,8 @@ public class EnemyGenerator : MonoBehaviour {
 		thirdPos.x += xAndZValues.x;
 		thirdPos.z += xAndZValues.y;
 		
-		thirdxPos.x += xAndZValues.x;
-		thirdxPos.z += xAndZValues.y;
+		secondPos.x += xAndZValues.x;
+		secondPos.z += xAndZValues.y;
 		
 		fourthPos.x += xAndZValues.x;
 		fourthPos.z += xAndZValues.y;
@@ -322,16 +320,16 @@ public class EnemyGenerator : MonoBehaviour {
 		
 		AddSpecialEnemy(lastEntry, thirdPos);
 		
-		AddSpecialEnemy(enemiesData[prefabCount].prefab, thirdxPos);
+		AddSpecialEnemy(enemiesData[prefabCount].prefab, secondPos);
 		
-		if(domuCross){
+		if(addFourthEnemy){
 			AddSpecialEnemy(enemiesData[prefabCount].prefab, fourthPos);
 		}
 	
 	}
 	
 	void AddSpecialEnemy(Enemy prefab, Vector3 pos){
-		Enemy enemy = (Enemy)Instantiate(prefab);
+		Enemy enemy = Instantiate(prefab);
 			enemy.Reset();
 		enemy.transform.position = pos;
 			enemy.gameObject.SetActive(true);

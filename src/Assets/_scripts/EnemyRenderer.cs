@@ -3,8 +3,7 @@ using UnityEngine;
 public class EnemyRenderer : MonoBehaviour {
 	public Enemy parent;
 	void OnBecameInvisible () {
-		bool state = parent.Remove();
-		if(state == false){
+		if(parent.Remove() == false){
 			parent.EnableComponents(false, true);
 		}
 	}

@@ -347,12 +347,12 @@ public class Enemy : MonoBehaviour {
 		}
 		
 		dirToPlayer.Normalize();
-		Vector3 tangetDir = myTransform.InverseTransformDirection(myTransform.forward);
+		Vector3 localForward = myTransform.InverseTransformDirection(myTransform.forward);
 		if (dirToPlayer.y > 0.02f || dirToPlayer.y < -0.02f) {
 			if(isPlayerOnLeft()) {
-				targetDir = myTransform.TransformDirection(new Vector3(0.4f, tangetDir.y, tangetDir.z));
+				targetDir = myTransform.TransformDirection(new Vector3(0.4f, localForward.y, localForward.z));
 			} else {
-				targetDir = myTransform.TransformDirection(new Vector3(-0.4f, tangetDir.y, tangetDir.z));
+				targetDir = myTransform.TransformDirection(new Vector3(-0.4f, localForward.y, localForward.z));
 			}
 		}
 	}
@@ -764,8 +764,7 @@ public class Enemy : MonoBehaviour {
 						Die(false);
 						Remove();
 					} else {
-						Vector3 hitPoint = hitInfo.point;
-						myTransform.position = hitPoint;
+						myTransform.position = hitInfo.point;
                         Quaternion quat = Quaternion.FromToRotation(transform.up, hitInfo.normal) * myTransform.rotation;
                         quat.eulerAngles = new Vector3(quat.eulerAngles.x, quat.eulerAngles.y, quat.eulerAngles.z);
                         myTransform.rotation = Quaternion.Lerp(myTransform.rotation, quat, Time.deltaTime * 10);

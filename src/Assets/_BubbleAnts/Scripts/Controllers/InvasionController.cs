@@ -74,7 +74,7 @@ public class InvasionController : MonoBehaviour
 	{
 		for (int i=1; i<=totalCount; i++)
 		{
-			Enemy newEnemy = Instantiate (enemyPrefab) as Enemy;
+			Enemy newEnemy = Instantiate (enemyPrefab);
 			newEnemy.Reset ();
 			newEnemy.EnableComponents (true, false);
 			newEnemy.gameObject.SetActive (true);

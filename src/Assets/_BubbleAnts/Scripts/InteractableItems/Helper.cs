@@ -85,7 +85,7 @@ public class Helper : MonoBehaviour
 			{
 				state = HelperState.kServingQueen;
 				myTransform.position = homeTransform.position;
-				myTransform.localEulerAngles = homeTransform.localEulerAngles + new Vector3 (0.0f, 0.0f, 0.0f);
+				myTransform.localEulerAngles = homeTransform.localEulerAngles;
 
 				if (!isQueenPresent)
 				{
@@ -137,13 +137,13 @@ public class Helper : MonoBehaviour
 		}
 		else if (type == HelperType.kSoldier)
 		{
-			KTMessageType soliderUnlock1MessageType = KTMessageType.kSoliders1;
+			KTMessageType soliderUnlockMessageType = KTMessageType.kSoliders1;
 			KTMessageType messageType = Controller.GetMessageType ();
 
 			if (workerCategory == 2)
-				soliderUnlock1MessageType = KTMessageType.kSoliders2;
+				soliderUnlockMessageType = KTMessageType.kSoliders2;
 
-			if (messageType < soliderUnlock1MessageType
+			if (messageType < soliderUnlockMessageType
 				   || messageType == KTMessageType.kQueenHi
 			       || messageType == KTMessageType.kQueenFollow)
 			{
